@@ -1,0 +1,9 @@
+namespace AbstractSaaSTemplate.Application.Mvc
+{
+    public class ActionForm
+    {
+        public ActionForm()
+        {
+        }
+    }
+}
