@@ -206,6 +206,7 @@ namespace AbstractSaaSTemplate.Application.Services
             }
 
             // Apply changes
+            user.Credentials.SetPassword(newPassword);
             RepositoryForMembership.AddOrUpdateUser(user);
 
             return true;

@@ -103,7 +103,7 @@ namespace AbstractSaaSTemplate.Application.Services {
             bool installed = Configurator.GetConfigurationByKey<bool>(ConfigurationKeys.Installed);
 
             if (installed)
-                return new SetupInstallationResult(SetupInstallationResultState.AlreadyInstalled);
+                return new SetupInstallationResult(SetupInstallationResultState.TheApplicationHasAlreadyBeenInstalled);
 
             string password = System.Guid.NewGuid().ToString().Substring(0, 6).ToUpperInvariant();
 
@@ -115,7 +115,7 @@ namespace AbstractSaaSTemplate.Application.Services {
                 blobsRootPath,
                 blobsBaseLocation);
             
-            if (!success) return new SetupInstallationResult(SetupInstallationResultState.Step01DidNotSucceed);
+            if (!success) return new SetupInstallationResult(SetupInstallationResultState.StaffAdministratorAlreadyExists);
 
             success = PerformInstallationStep02(
                 smtpHost,
@@ -127,11 +127,11 @@ namespace AbstractSaaSTemplate.Application.Services {
                 emailDefaultSenderEmailAddress,
                 baseAppDomain);
 
-            if (!success) return new SetupInstallationResult(SetupInstallationResultState.Step02DidNotSucceed);
+            if (!success) return new SetupInstallationResult(SetupInstallationResultState.EmailServiceCouldNotBeSetup);
 
             success = PerformInstallationStep03();
 
-            if (!success) return new SetupInstallationResult(SetupInstallationResultState.Step03DidNotSucceed);
+            if (!success) return new SetupInstallationResult(SetupInstallationResultState.TemplatesCouldNotBeInstalled);
 
             CommitInstallation();
 
@@ -240,7 +240,7 @@ namespace AbstractSaaSTemplate.Application.Services {
 
             if (!Cypher.Initialized) Cypher.InitializeService(encryptionParaphrase);
 
-            var users = RepositoryForMembership.GetUsersByRole(AccessLevels.Staff, AccessRoles.StaffAdmin);
+            var users = RepositoryForMembership.GetUsersByRole(AccessLevels.Distributor, AccessRoles.StaffAdmin);
 
             if (users != null && users.FirstOrDefault() != null)
                 return false;
@@ -248,7 +248,7 @@ namespace AbstractSaaSTemplate.Application.Services {
             var adminUser = new User {
                 FirstName = Expressions.Administrator,
                 LastName = Expressions.Distributor,
-                AccessLevel = AccessLevels.Staff,
+                AccessLevel = AccessLevels.Distributor,
                 EmailAddress = staffAdministratorEmail,
                 Credentials = new Credentials(staffAdministratorEmail, password)
             };
@@ -258,14 +258,14 @@ namespace AbstractSaaSTemplate.Application.Services {
             RepositoryForMembership.AssociateUserWithRole(adminUser.Id, AccessRoles.StaffAdmin);
 
             var allowedFeatures = new[] {
-                                            ControlledFeatures.Messaging, 
-                                            ControlledFeatures.Membership,
-                                            ControlledFeatures.Billing,
-                                            ControlledFeatures.Tenancy
+                                            ControlledFeatures.Dashboard, 
+                                            ControlledFeatures.TenantsManagement,
+                                            ControlledFeatures.UsersManagement,
+                                            ControlledFeatures.RolesFeaturesManagement
                                         };
 
             foreach (var feature in allowedFeatures)
-                RepositoryForMembership.AssociateRoleWithFeature(AccessLevels.Staff, AccessRoles.StaffAdmin, feature);
+                RepositoryForMembership.AssociateRoleWithFeature(AccessLevels.Distributor, AccessRoles.StaffAdmin, feature);
 
             return true;
         }

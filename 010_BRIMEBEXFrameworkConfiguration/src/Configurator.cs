@@ -8,6 +8,7 @@ using System.Net;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
+using BRIMEBEX.Framework.Services;
 
 #endregion
 

@@ -10,7 +10,7 @@ namespace AbstractSaaSTemplate.Domain.Models.Entities
     public class Template<TCustomData> : Template
         where TCustomData : MessageCustomData
     {
-        public TCustomData CustomData
+        public new TCustomData CustomData
         {
             // Throws InvalidCastException if the base holds custom data of another type.
             get { return (TCustomData)base.CustomData; }

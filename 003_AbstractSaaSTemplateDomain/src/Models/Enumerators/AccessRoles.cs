@@ -13,6 +13,10 @@ namespace AbstractSaaSTemplate.Domain.Models.Enumerators
         /// </summary>
         None = 0 << 0,
         Administrator = 1 << 0,
+        /// <summary>
+        /// Role of the staff administrator that the install wizard creates.
+        /// </summary>
+        StaffAdmin = 1 << 1,
         Operator = 1 << 7
     }
 }

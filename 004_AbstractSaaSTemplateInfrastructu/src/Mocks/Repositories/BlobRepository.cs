@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 
 using AbstractSaaSTemplate.Domain;
-using AbstractSaaSTemplate.Domain.Extensions;
 using AbstractSaaSTemplate.Domain.Models.Entities;
 using AbstractSaaSTemplate.Domain.Repositories;
 using AbstractSaaSTemplate.Infrastructure.Mocks.Repositories.Core;

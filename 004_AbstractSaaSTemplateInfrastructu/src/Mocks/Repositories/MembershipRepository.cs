@@ -36,19 +36,19 @@ namespace AbstractSaaSTemplate.Infrastructure.Mocks.Repositories
                 // user.Id is valid by the time the role is associated.
                 user = new User
                 {
-                    AccessLevel = AccessLevels.Global,
+                    AccessLevel = AccessLevels.Distributor,
                     EmailAddress = "admin@site.com",
                     Credentials = new Domain.Models.ValueObjects.Credentials("admin@site.com", "123456"),
                     Culture = CultureInfo.GetCultureInfo("pt-BR")
                 }; this.AddOrUpdateUser(user);
 
                 // Associate user with role:
-                this.AssociateUserWithRole(user.Id, AccessRoles.TopAdministrationRole);
-                // The top administration role gets all four controlled features at the Global
+                this.AssociateUserWithRole(user.Id, AccessRoles.Administrator);
+                // The Administrator role gets all four controlled features at the Distributor
                 // level. AssociateRoleWithFeature skips pairs that already exist, so repeating
                 // this adds nothing.
-                foreach (var feature in new[] { ControlledFeatures.AccessFeature, ControlledFeatures.EditInformationFeature, ControlledFeatures.CreateNewEntriesFeature, ControlledFeatures.DeleteEntriesFeature })
-                    this.AssociateRoleWithFeature(AccessLevels.Global, AccessRoles.TopAdministrationRole, feature);
+                foreach (var feature in new[] { ControlledFeatures.Dashboard, ControlledFeatures.TenantsManagement, ControlledFeatures.UsersManagement, ControlledFeatures.RolesFeaturesManagement })
+                    this.AssociateRoleWithFeature(AccessLevels.Distributor, AccessRoles.Administrator, feature);
 
             }
 
@@ -436,10 +436,11 @@ namespace AbstractSaaSTemplate.Infrastructure.Mocks.Repositories
         /// <returns>Returns a collection of users matching the user set identified by the given user access level.</returns>
         public IEnumerable<User> GetUsers(long visibleToUserId, AccessLevels level)
         {
-            // The Global flag takes precedence. Only the Global path filters by AccessLevel. The
-            // tenant and account paths return everyone sharing a link with the requester, whatever
-            // their level. A level with neither flag falls through to the account scope.
-            if ((AccessLevels.Global & level) == AccessLevels.Global)
+            // The Distributor flag takes precedence. Only the Distributor path filters by
+            // AccessLevel. The tenant and account paths return everyone sharing a link with the
+            // requester, whatever their level. A level with neither flag falls through to the
+            // account scope.
+            if ((AccessLevels.Distributor & level) == AccessLevels.Distributor)
                 return UsersTable.Where(d => (d.AccessLevel & level) == level).ToArray();
             else if ((AccessLevels.Tenant & level) == AccessLevels.Tenant)
                 return GetUsersForSameTenantsOf(visibleToUserId);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using AbstractSaaSTemplate.Domain;
-using AbstractSaaSTemplate.Domain.Extensions;
 using AbstractSaaSTemplate.Domain.Models.Entities;
 using AbstractSaaSTemplate.Domain.Repositories;
 using AbstractSaaSTemplate.Infrastructure.Mocks.Repositories.Core;

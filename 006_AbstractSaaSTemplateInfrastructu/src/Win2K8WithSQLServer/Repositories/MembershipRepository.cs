@@ -8,7 +8,7 @@ using AbstractSaaSTemplate.Domain.Models.Entities;
 using AbstractSaaSTemplate.Domain.Models.Enumerators;
 using AbstractSaaSTemplate.Domain.Models.ValueObjects;
 using AbstractSaaSTemplate.Domain.Repositories;
-using AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories.Core;
+using ConnectorForSQL2K8 = AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories.Core.ConnectorForSQL2K8;
 using BRIMEBEX.Framework.Security.Cryptography;
 
 namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
@@ -345,8 +345,9 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
             {
                 // Retrieve User records with the corresponding role
                 //
+                string parsedRole = role.ToString();
                 Core.User[] dbUsers = (from userRoles in context.UserRoles
-                                                                .Where(d => d.Role == role.ToString())
+                                                                .Where(d => d.Role == parsedRole)
                                        join users in context.Users on userRoles.UserId equals users.Id
 
                                        select users).ToArray();
@@ -517,7 +518,7 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
                 {
                     AccessRoles parsedRole = 0;
                     if (!Enum.TryParse(roleName, out parsedRole)) { continue; }
-                    if (parsedRole == AccessRoles.Undefined) { continue; }
+                    if (parsedRole == AccessRoles.None) { continue; }
 
                     parsedRoles.Add(parsedRole);
                 }
@@ -846,7 +847,7 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
                 string parsedLevel = level.ToString();
                 Core.User[] databaseUsers=null;
 
-                if (level == Domain.Models.Enumerators.AccessLevels.Administration)
+                if (level == Domain.Models.Enumerators.AccessLevels.Distributor)
                 {
                     databaseUsers = (from d in context.Users
                                      where d.AccessLevel == parsedLevel

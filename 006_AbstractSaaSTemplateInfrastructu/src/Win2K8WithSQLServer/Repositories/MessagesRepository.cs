@@ -44,7 +44,7 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
                         (d.InvisibleUntil.HasValue && (d.InvisibleUntil > now)) ||
                         (d.DispatchedAt.HasValue)))
                         .OrderByDescending(d => d.Priority)
-                        .OrderByDescending(d => d.CreatedAt)
+                        .ThenByDescending(d => d.CreatedAt)
                         .Take(numberOfMessages)
                         .ToArray();
 

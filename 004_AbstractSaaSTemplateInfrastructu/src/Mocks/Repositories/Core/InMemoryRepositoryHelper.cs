@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Reflection;
 
 using AbstractSaaSTemplate.Domain;
-using AbstractSaaSTemplate.Domain.Extensions;
 using AbstractSaaSTemplate.Domain.Models.Attributes;
 
 namespace AbstractSaaSTemplate.Infrastructure.Mocks.Repositories.Core {

@@ -11,7 +11,7 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
     using AbstractSaaSTemplate.UI.Web.Filters.Actions.Security;
     using AbstractSaaSTemplate.Domain.Models.Enumerators;
 
-    [FeatureAuthorization(AccessLevels.Administrator, ControlledFeatures.ManagementOfDashboard_AccessFeature)]
+    [FeatureAuthorization(AccessLevels.Distributor | AccessLevels.Tenant | AccessLevels.Account, ControlledFeatures.Dashboard)]
     public sealed class DashboardController : ApplicationController
     {
         /* Constructor */

@@ -32,8 +32,8 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
         }
 
         [Filters.Actions.Security.FeatureAuthorizationAttribute(
-            Domain.Models.Enumerators.AccessLevels.StaffAdministrator,
-            Domain.Models.Enumerators.ControlledFeatures.SecurityManageRolesAccess,
+            Domain.Models.Enumerators.AccessLevels.Distributor,
+            Domain.Models.Enumerators.ControlledFeatures.RolesFeaturesManagement,
             true)]
         [HttpGet]
         public ActionResult ManageRolesAccess()
@@ -51,8 +51,8 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
         }
 
         [Filters.Actions.Security.FeatureAuthorizationAttribute(
-            Domain.Models.Enumerators.AccessLevels.StaffAdministrator,
-            Domain.Models.Enumerators.ControlledFeatures.SecurityManageRolesAccess)]
+            Domain.Models.Enumerators.AccessLevels.Distributor,
+            Domain.Models.Enumerators.ControlledFeatures.RolesFeaturesManagement)]
         [ValidateAntiForgeryToken]
         [HttpPost]
         public ActionResult ManageRolesAccess(FormCollection input)

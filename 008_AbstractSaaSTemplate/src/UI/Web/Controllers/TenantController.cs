@@ -3,16 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using AbstractSaaSTemplate.Application.Localization;
 using AbstractSaaSTemplate.Application.Mvc;
-using AbstractSaaSTemplate.Application.Presentation.Extensions;
-using AbstractSaaSTemplate.Application.Security.Extensions;
+using AbstractSaaSTemplate.Web.UI.Helpers;
 using AbstractSaaSTemplate.Domain;
 using AbstractSaaSTemplate.Domain.Models.Entities;
 using AbstractSaaSTemplate.Domain.Models.Enumerators;
 using AbstractSaaSTemplate.Domain.Repositories;
 using AbstractSaaSTemplate.Domain.Services;
+using AbstractSaaSTemplate.UI.Web.Filters.Actions.Loaders;
 using AbstractSaaSTemplate.UI.Web.Filters.Actions.Security;
 using AbstractSaaSTemplate.UI.Web.Models.Tenant;
-using BRIMEBEX.Framework.Security.Authorization;
 
 using System.Web.Mvc;
 
@@ -47,7 +46,7 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
             return Result();
         }
 
-        [FeatureAuthorization(AccessLevels.SiteAdministrator, ControlledFeatures.TenantsManagement, true)]
+        [FeatureAuthorization(AccessLevels.Distributor, ControlledFeatures.TenantsManagement, true)]
         [HttpGet]
         public ActionResult ListTenants()
         {
@@ -76,14 +75,15 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
             var administrator = RepositoryForMembership.GetUsersByTenantIdAndRole(tenantId, AccessRoles.Administrator).First();
             var activeUser = ServiceForMemberships.ActiveUser;
             var loginUrl = Url.AbsoluteAction("Index", "Dashboard");
-            ServiceForMessaging.SendWelcomeMessageForTenant(activeUser.Id, tenant.Id, administrator.Id, loginUrl);
+            ServiceForMessaging.SendWelcomeMessageForTenant(activeUser.Id, tenant.Id, administrator.Id, new Uri(loginUrl));
         }
 
         //
         // GET: /Tenant/CreateOrEditTenant
 
         [HttpGet]
-        [FeatureAuthorization(AccessLevels.SiteAdministrator, ControlledFeatures.TenantsManagement)]
+        [FeatureAuthorization(AccessLevels.Distributor, ControlledFeatures.TenantsManagement)]
+        [LoadCountriesAvailable]
         public ActionResult CreateOrEditTenant(int? id)
         {
             var input = new CreateOrEditTenantForm();
@@ -143,7 +143,8 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
-        [FeatureAuthorization(AccessLevels.SiteAdministrator, ControlledFeatures.TenantsManagement)]
+        [FeatureAuthorization(AccessLevels.Distributor, ControlledFeatures.TenantsManagement)]
+        [LoadCountriesAvailable]
         public ActionResult CreateOrEditTenant(long? id, CreateOrEditTenantForm input)
         {
             if (input == null) { throw new ArgumentNullException("input"); }
@@ -213,7 +214,7 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
                 {
                     administrator = new User()
                     {
-                        AccessLevel = AccessLevels.TenantAdministrator,
+                        AccessLevel = AccessLevels.Tenant,
                         FirstName = input.AdministratorFirstName,
                         LastName = input.AdministratorLastName,
                         EmailAddress = input.AdministratorEmailAddress,
@@ -231,7 +232,7 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
 
                 var activeUser = ServiceForMemberships.ActiveUser;
                 var loginUrl = Url.AbsoluteAction("Index", "Dashboard");
-                ServiceForMessaging.SendWelcomeMessageForTenant(activeUser.Id, tenant.Id, administrator.Id, loginUrl);
+                ServiceForMessaging.SendWelcomeMessageForTenant(activeUser.Id, tenant.Id, administrator.Id, new Uri(loginUrl));
 
                 return RedirectToAction("ListTenants");
             }

@@ -168,7 +168,7 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
 
         /* Service methods */
         /* --------------- */
-        [FeatureAuthorization(AccessLevels.Administrator, ControlledFeatures.ManagementOfUser_AccessFeature, true)]
+        [FeatureAuthorization(AccessLevels.Distributor | AccessLevels.Tenant | AccessLevels.Account, ControlledFeatures.UsersManagement, true)]
         [HttpGet]
         public ActionResult ListUsers()
         {
@@ -177,7 +177,7 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
             var users = default(System.Collections.Generic.IEnumerable<Domain.Models.Entities.User>);
 
             //If user is a system administrator, all users should be loaded.
-            if (activeUserAccessLevel == AccessLevels.SystemAdministrator)
+            if (activeUserAccessLevel == AccessLevels.Distributor)
             {
                 users = RepositoryForMembership.GetUsers(activeUserAccessLevel);
             }
@@ -189,7 +189,7 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
             return Result(users);
         }
 
-        [FeatureAuthorization(AccessLevels.Administrator, ControlledFeatures.ManagementOfUser_AccessFeature)]
+        [FeatureAuthorization(AccessLevels.Distributor | AccessLevels.Tenant | AccessLevels.Account, ControlledFeatures.UsersManagement)]
         [HttpGet]
         public ActionResult CreateOrEditUser(int? id)
         {
@@ -200,7 +200,7 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
                 var user = RepositoryForMembership.GetUserById(id.Value);
                 if (user != null)
                 {
-                    inputResult = new CreateOrEditUserForm(AccessRoles.Administrator | AccessRoles.Manager);
+                    inputResult = new CreateOrEditUserForm(AccessRoles.Administrator | AccessRoles.Operator);
                     inputResult.FirstName = user.FirstName;
                     inputResult.LastName = user.LastName;
                     inputResult.EmailAddress = user.EmailAddress;
@@ -216,7 +216,7 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
             return Result(inputResult);
         }
 
-        [FeatureAuthorization(AccessLevels.Administrator, ControlledFeatures.ManagementOfUser_AccessFeature)]
+        [FeatureAuthorization(AccessLevels.Distributor | AccessLevels.Tenant | AccessLevels.Account, ControlledFeatures.UsersManagement)]
         [HttpPost]
         [ValidateAntiForgeryToken]
         public ActionResult CreateOrEditUser(long? id, CreateOrEditUserForm input)

@@ -163,14 +163,13 @@ namespace AbstractSaaSTemplate.UI.Web.Helpers
         {
             routes.RegisterRoute(
                 string.Empty + "gerenciamento-de-licenciados", string.Empty, "Tenant", "ListTenants");
-            // The English tenant paths go to the Dashboard controller, while the Portuguese ones
-            // go to Tenant.
+            // The English tenant paths go to the Tenant controller, like their Portuguese twins.
             routes.RegisterRoute(
-                string.Empty + "tenants-management", string.Empty, "Dashboard", "ListTenants");
+                string.Empty + "tenants-management", string.Empty, "Tenant", "ListTenants");
             routes.RegisterRoute(
                 string.Empty + "edicao-de-licenciados/{id}", string.Empty, "Tenant", "CreateOrEditTenant");
             routes.RegisterRoute(
-                string.Empty + "tenants-maintenance/{id}", string.Empty, "Dashboard", "CreateOrEditTenant");
+                string.Empty + "tenants-maintenance/{id}", string.Empty, "Tenant", "CreateOrEditTenant");
         }
 
         /// <summary>The register routes for dashboard.</summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Web;
-using AbstractSaaSTemplate.Application.Exceptions;
+using System.Web.SessionState;
 using AbstractSaaSTemplate.Application.Infrastructure.Tasks;
 using AbstractSaaSTemplate.Application.Localization;
 using AbstractSaaSTemplate.Domain.Repositories;
@@ -13,7 +13,7 @@ namespace AbstractSaaSTemplate.UI.Web.Content.Blobs
     /// <summary>
     /// Represents a handler for dealing with requests for binary large objects (blobs)
     /// </summary>
-    public class DownloadHandler : IHttpHandler
+    public class DownloadHandler : IHttpHandler, IReadOnlySessionState
     {
         /// <summary>
         /// Initializes a new instance of the DownloadHandler type

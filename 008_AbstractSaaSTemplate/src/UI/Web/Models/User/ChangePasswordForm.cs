@@ -27,7 +27,7 @@ namespace AbstractSaaSTemplate.UI.Web.Models.User
         /// </summary>
         [Display(ResourceType = typeof(Expressions), Name = "ConfirmNewPassword")]
         [DataType(DataType.Password)]
-        [Compare("NewPassword", ErrorMessageResourceType = typeof(Messages), ErrorMessageResourceName = "The new password and confirmation password do not match.")]
+        [System.Web.Mvc.Compare("NewPassword", ErrorMessageResourceType = typeof(Messages), ErrorMessageResourceName = "TheNewPasswordAndConfirmationPasswordDoNotMatch")]
         public string ConfirmPassword { get; set; }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Web.Mvc;
 using AbstractSaaSTemplate.Application.Customization;
-using AbstractSaaSTemplate.Application.Exceptions;
 using AbstractSaaSTemplate.Application.Infrastructure.Tasks;
 using AbstractSaaSTemplate.Application.Localization;
 using AbstractSaaSTemplate.Application.Mvc;
