@@ -6,6 +6,7 @@ namespace AbstractSaaSTemplate.UI.Web
     using System.Web.Routing;
     using System.Threading;
     using Application.Configuration;
+    using Application.Infrastructure.Tasks;
     using Kernel.Factories;
     using BRIMEBEX.Framework.Configuration;
     using UI.Web.Helpers;
@@ -57,6 +58,11 @@ namespace AbstractSaaSTemplate.UI.Web
 
         public ApplicationFactory ApplicationFactory { get; private set; }
 
+        /// <summary>
+        /// Runs the messages dispatcher every ten seconds while the application lives.
+        /// </summary>
+        private static Timer MessagesDispatcherTimer { get; set; }
+
         public ITenancyRepository RepositoryForTenancy { get; private set; }
 
         protected void Application_Start()
@@ -71,6 +77,15 @@ namespace AbstractSaaSTemplate.UI.Web
             // Define what will build controllers at run-time. This is the key
             // functionality of our Application Factory implementation.
             ControllerBuilder.Current.SetControllerFactory(ApplicationFactory);
+
+            // Queued messages go out while the program runs: the factory creates the dispatcher
+            // task, which sends the messages that are ready.
+            var factory = ApplicationFactory;
+            MessagesDispatcherTimer = new Timer(state =>
+            {
+                var task = factory.CreateTaskFor<MessagesDispatcherTask>();
+                if (task != null) { task.Run(); }
+            }, null, TimeSpan.FromSeconds(10), TimeSpan.FromSeconds(10));
         }
 
         protected void Application_AcquireRequestState(object sender, EventArgs e)
