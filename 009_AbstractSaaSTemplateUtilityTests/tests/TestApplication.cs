@@ -64,6 +64,8 @@ namespace AbstractSaaSTemplate.Utility.Tests
             {
                 SmtpHost = "127.0.0.1",
                 SmtpPort = SmtpPort.ToString(),
+                SmtpLogin = "mailer",
+                SmtpPassword = "mailer password",
                 EmailDefaultSenderName = "Staff",
                 EmailDefaultSenderEmailAddress = "staff@example.com",
                 AppBaseDomain = "{0}"

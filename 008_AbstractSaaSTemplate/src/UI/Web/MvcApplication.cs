@@ -99,10 +99,11 @@ namespace AbstractSaaSTemplate.UI.Web
             Thread.CurrentThread.CurrentCulture = activeSession.Culture;
         }
 
-        protected void Application_BeginRequest(object sender, EventArgs e)
+        protected void Application_PostMapRequestHandler(object sender, EventArgs e)
         {
-            // Tenancy route processing needs configuration and a finished install, so until then
-            // requests go through untouched.
+            // Runs once routing has given the request its route data, which the tenant token
+            // joins. Tenancy route processing needs configuration and a finished install, so until
+            // then requests go through untouched.
             if (!Configurator.Initialized)
             {
                 // Do nothing - we need to wait until the configurator is setup.

@@ -132,9 +132,9 @@ namespace AbstractSaaSTemplate.UI.Web.Helpers
             routes.RegisterRoute(
                "home", string.Empty, "Home", "Index");
             routes.RegisterRoute(
-               "sobre-a-empresa", string.Empty, "Home", "AboutUS");
+               "sobre-a-empresa", string.Empty, "Home", "AboutUs");
             routes.RegisterRoute(
-                "about-us", string.Empty, "Home", "AboutUS");
+                "about-us", string.Empty, "Home", "AboutUs");
         }
 
         /// <summary>The register routes for user.</summary>

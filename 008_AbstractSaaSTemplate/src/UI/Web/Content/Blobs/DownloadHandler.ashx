@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" Class="AbstractSaaSTemplate.UI.Web.Content.Blobs.DownloadHandler" %>

@@ -1,0 +1,1 @@
+<%@ Application Inherits="AbstractSaaSTemplate.UI.Web.MvcApplication" Language="C#" %>
