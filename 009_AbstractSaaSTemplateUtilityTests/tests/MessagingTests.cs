@@ -57,9 +57,17 @@ namespace AbstractSaaSTemplate.Utility.Tests
             }
         }
 
+        /// <summary>
+        /// Sends what other tests queued, then queues one welcome message.
+        /// </summary>
         private static User ScheduleWelcomeMessage(ApplicationFactory factory)
         {
             TestApplication.EnsureInstalled();
+            using (new SmtpListener(TestApplication.SmtpPort))
+            {
+                factory.CreateTaskFor<MessagesDispatcherTask>().Run();
+            }
+
             var staff = factory.CreateRepositoryFor<IMembershipRepository>().GetUserByCredentials(TestApplication.StaffAdminEmail);
             factory.CreateServiceFor<IMessagingService>().SendWelcomeMessageForTenant(staff.Id, 1, staff.Id, new Uri("http://localhost/dashboard"));
             return staff;

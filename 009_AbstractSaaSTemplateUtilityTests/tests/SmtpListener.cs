@@ -19,6 +19,7 @@ namespace AbstractSaaSTemplate.Utility.Tests
         public SmtpListener(int port)
         {
             _Listener = new TcpListener(IPAddress.Loopback, port);
+            _Listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             _Listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
         }

@@ -8,6 +8,10 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Security;
 using AbstractSaaSTemplate.Application.Mvc;
+using AbstractSaaSTemplate.Domain.Models.Entities;
+using AbstractSaaSTemplate.Domain.Models.Enumerators;
+using AbstractSaaSTemplate.Domain.Models.ValueObjects;
+using AbstractSaaSTemplate.Domain.Repositories;
 using AbstractSaaSTemplate.Kernel.Factories;
 using AbstractSaaSTemplate.UI.Web.Controllers;
 using AbstractSaaSTemplate.UI.Web.Models.Install;
@@ -115,12 +119,26 @@ namespace AbstractSaaSTemplate.Utility.Tests
         }
 
         /// <summary>
-        /// Makes the current request belong to the given login, as the forms ticket does.
+        /// Makes the current request belong to the given login, as the forms ticket does, with no
+        /// session kept from earlier requests.
         /// </summary>
         public static void SignIn(string login)
         {
-            var ticket = new FormsAuthenticationTicket(login, false, 30);
-            HttpContext.Current.User = new GenericPrincipal(new FormsIdentity(ticket), new string[0]);
+            var identity = login == null ? (IIdentity)new GenericIdentity(string.Empty) : new FormsIdentity(new FormsAuthenticationTicket(login, false, 30));
+            HttpContext.Current.User = new GenericPrincipal(identity, new string[0]);
+            HttpContext.Current.Session.Remove("ActiveSession");
+        }
+
+        /// <summary>
+        /// Stores a user with one role, as the membership repository of the program keeps it.
+        /// </summary>
+        public static User NewUser(string login, string password, AccessLevels level, AccessRoles role)
+        {
+            var repository = new ApplicationFactory().CreateRepositoryFor<IMembershipRepository>();
+            var user = new User { FirstName = "Test", LastName = login, EmailAddress = login, AccessLevel = level, Credentials = new Credentials(login, password) };
+            repository.AddOrUpdateUser(user);
+            repository.AssociateUserWithRole(user.Id, role);
+            return user;
         }
     }
 }

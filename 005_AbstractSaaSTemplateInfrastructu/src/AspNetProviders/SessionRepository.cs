@@ -49,13 +49,17 @@ namespace AbstractSaaSTemplate.Infrastructure.AspNetProviders
 
                 session = new Session { Culture = DefaultCulture };
 
+                // The identity is read through IIdentity: on Mono, FormsIdentity does not derive
+                // from the ClaimsIdentity the reference assemblies declare.
                 var identity = HttpContext.Current == null || HttpContext.Current.User == null
-                    ? null : HttpContext.Current.User.Identity as FormsIdentity;
+                    ? null : HttpContext.Current.User.Identity;
 
                 if (identity != null && identity.IsAuthenticated)
                 {
+                    var formsIdentity = identity as FormsIdentity;
+
                     session.OwnerLogin = identity.Name;
-                    session.IsPersistent = identity.Ticket.IsPersistent;
+                    session.IsPersistent = formsIdentity != null && formsIdentity.Ticket.IsPersistent;
                 }
 
                 if (state != null)
