@@ -1,6 +1,5 @@
 using System;
 using System.Configuration;
-using System.IO;
 using System.Web.Hosting;
 
 namespace AbstractSaaSTemplate.Application.Configuration
@@ -55,12 +54,7 @@ namespace AbstractSaaSTemplate.Application.Configuration
                 return path;
             }
 
-            if (HostingEnvironment.IsHosted)
-            {
-                return HostingEnvironment.MapPath(path);
-            }
-
-            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path.TrimStart('~', '/').Replace('/', Path.DirectorySeparatorChar));
+            return HostingEnvironment.MapPath(path);
         }
     }
 }
