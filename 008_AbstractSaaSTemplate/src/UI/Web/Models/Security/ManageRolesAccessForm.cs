@@ -19,16 +19,6 @@ namespace AbstractSaaSTemplate.UI.Web.Models.Security
         /// <param name="features">The features available at the access level.</param>
         public ManageRolesAccessForm(IEnumerable<RoleFeature> grants, ControlledFeatures[] features)
         {
-            if (grants == null)
-            {
-                throw new ArgumentNullException("grants");
-            }
-
-            if (features == null)
-            {
-                throw new ArgumentNullException("features");
-            }
-
             // Every AccessRoles name but None, as the POST action walks them.
             Roles = Enum.GetNames(typeof(AccessRoles))
                 .Where(name => name != AccessRoles.None.ToString())
