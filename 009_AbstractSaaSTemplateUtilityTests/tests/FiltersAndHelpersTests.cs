@@ -3,6 +3,7 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Text;
 using System.Web;
+using System.Web.Hosting;
 using System.Web.Mvc;
 using System.Web.Routing;
 using System.Web.SessionState;
@@ -63,30 +64,34 @@ namespace AbstractSaaSTemplate.Utility.Tests
             var blob = new Blob { OriginalName = "notes.txt", ContentType = "text/plain", Stream = new MemoryStream(Encoding.UTF8.GetBytes("some notes")) };
             new ApplicationFactory().CreateRepositoryFor<IBlobRepository>().AddOrUpdateBlob(blob);
 
-            var missing = Download(null);
+            var missing = Download(null, TextWriter.Null);
             Assert.Equal(500, missing.StatusCode);
             Assert.Equal(Messages.NotPossibleToRetrieveBlobWithoutItsId, missing.StatusDescription);
-            Assert.Equal(404, Download("not-a-guid").StatusCode);
+            Assert.Equal(404, Download("not-a-guid", TextWriter.Null).StatusCode);
             var unknown = Guid.NewGuid().ToString();
-            Assert.Equal(404, Download(unknown).StatusCode);
+            Assert.Equal(404, Download(unknown, TextWriter.Null).StatusCode);
 
-            var found = Download(blob.Id.ToString());
+            var body = new StringWriter();
+            var found = Download(blob.Id.ToString(), body);
             Assert.Equal(200, found.StatusCode);
             Assert.Equal("text/plain", found.ContentType);
             Assert.Equal("notes.txt", found.Headers["filename"]);
             Assert.Equal("10", found.Headers["fileSize"]);
+            Assert.Equal("some notes", body.ToString());
         }
 
-        private static HttpResponse Download(string id)
+        /// <summary>
+        /// Runs the handler for a request whose response body is written to the given writer.
+        /// </summary>
+        private static HttpResponse Download(string id, TextWriter body)
         {
-            var request = new HttpRequest("DownloadHandler.ashx", "http://localhost/Content/Blobs/DownloadHandler.ashx", id == null ? string.Empty : "id=" + id);
-            var context = new HttpContext(request, new HttpResponse(new StringWriter()));
-            var session = new MockHttpSession();
-            session["launcher"] = "unit-test";
-            SessionStateUtility.AddHttpSessionStateToContext(context, session);
+            var request = new SimpleWorkerRequest("/", AppDomain.CurrentDomain.BaseDirectory, "Content/Blobs/DownloadHandler.ashx", id == null ? string.Empty : "id=" + id, body);
+            var context = new HttpContext(request);
+            SessionStateUtility.AddHttpSessionStateToContext(context, new MockHttpSession());
             HttpContext.Current = context;
 
             new DownloadHandler().ProcessRequest(context);
+            context.Response.Flush();
 
             return context.Response;
         }

@@ -101,8 +101,8 @@ namespace AbstractSaaSTemplate.UI.Web.Content.Blobs
 
             var result = new byte[blob.Stream.Length];
 
-            blob.Stream.Read(result, 0, result.Length);
             blob.Stream.Position = 0;
+            blob.Stream.Read(result, 0, result.Length);
 
             //// build your response
             context.Response.ContentType = blob.ContentType;
