@@ -66,8 +66,8 @@ namespace BRIMEBEX.Framework.Security.Cryptography
         tdsp.Key = EncryptionKey;
         tdsp.IV = IVector;
 
-        ICryptoTransform ct = tdsp.CreateEncryptor();
-        encrypted = ct.TransformFinalBlock(unencryptedData, 0, unencryptedData.Length);
+        using (ICryptoTransform ct = tdsp.CreateEncryptor())
+          encrypted = ct.TransformFinalBlock(unencryptedData, 0, unencryptedData.Length);
       }
 
       return encrypted;
@@ -88,8 +88,8 @@ namespace BRIMEBEX.Framework.Security.Cryptography
         tdsp.Key = EncryptionKey;
         tdsp.IV = IVector;
 
-        ICryptoTransform ct = tdsp.CreateDecryptor();
-        unencryptedData = ct.TransformFinalBlock(encryptedData, 0, encryptedData.Length);
+        using (ICryptoTransform ct = tdsp.CreateDecryptor())
+          unencryptedData = ct.TransformFinalBlock(encryptedData, 0, encryptedData.Length);
       }
 
       return DefaultEncoding.GetString(unencryptedData);
