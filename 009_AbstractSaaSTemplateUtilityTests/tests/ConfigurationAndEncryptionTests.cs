@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using AbstractSaaSTemplate.Domain.Models.ValueObjects;
 using AbstractSaaSTemplate.Domain.Repositories;
 using AbstractSaaSTemplate.Kernel.Factories;
@@ -27,6 +28,14 @@ namespace AbstractSaaSTemplate.Utility.Tests
             for (var i = 0; i < 100 && loader() != 42; i++) { Thread.Sleep(100); }
 
             Assert.Equal(42, loader());
+
+            // Entries added at once from several threads all reach the file.
+            Task.WaitAll(Enumerable.Range(0, 8).Select(t => Task.Run(() =>
+            {
+                for (var i = 0; i < 50; i++) { Configurator.AddOrUpdateConfigurationEntry("Concurrent" + t + "-" + i, "on"); }
+            })).ToArray());
+            xml = File.ReadAllText(Configurator.ConfigurationFilePath);
+            Assert.Equal(400, Enumerable.Range(0, 400).Count(n => xml.Contains("key=\"Concurrent" + (n / 50) + "-" + (n % 50) + "\">on<")));
         }
 
         [Fact]

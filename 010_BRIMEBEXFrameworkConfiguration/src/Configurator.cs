@@ -112,7 +112,6 @@ namespace BRIMEBEX.Framework.Configuration
             // These must be set before the file steps below, because InitializeConfigurationFile,
             // PersistConfigurationFile and InitializeConfigurationEntries all read
             // ConfigurationFilePath and ApplicationId.
-            Configurator.Initialized = true;
             Configurator.ApplicationId = applicationId;
             Configurator.ConfigurationFilePath = configurationFilePath;
 
@@ -124,6 +123,9 @@ namespace BRIMEBEX.Framework.Configuration
 
             // observe changes within that directory
             Configurator.InitializeDependencyWatcher();
+
+            // Set last, so that a failed file step leaves the service open to another attempt.
+            Configurator.Initialized = true;
         }
 
         /// <summary>
@@ -151,17 +153,17 @@ namespace BRIMEBEX.Framework.Configuration
         public static void AddOrUpdateConfigurationEntry(
             string customization, string key, string value)
         {
-            // Only the in-memory change is made under the lock; the file write that follows runs
-            // outside it.
+            // The change and the file write both run under the lock, as reloads do, so writers
+            // and readers never meet on the collection or the file.
             lock (padLock)
             {
                 Configurator.ConfigurationItems.AddOrUpdate(
                     customization, key, value);
-            }
 
-            // Writes the whole cached collection back to disk, so the file always reflects the
-            // cache after each add or update.
-            Configurator.PersistConfigurationFile();
+                // Writes the whole cached collection back to disk, so the file always reflects the
+                // cache after each add or update.
+                Configurator.PersistConfigurationFile();
+            }
         }
 
         /// <summary>
@@ -538,8 +540,18 @@ namespace BRIMEBEX.Framework.Configuration
             if (e.FullPath == Configurator.ConfigurationFilePath
                 && e.ChangeType == WatcherChangeTypes.Changed)
             {
-                // prepare to refresh the service
-                Configurator.InitializeConfigurationEntries();
+                // prepare to refresh the service; a file still locked or half written keeps the
+                // cached entries, and the change event of the finished write reloads it
+                try
+                {
+                    Configurator.InitializeConfigurationEntries();
+                }
+                catch (IOException)
+                {
+                }
+                catch (InvalidOperationException)
+                {
+                }
             }
         }
 
