@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.Data.Objects;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
+using AbstractSaaSTemplate.Domain.Models.ValueObjects;
 using AbstractSaaSTemplate.Domain.Repositories;
+using AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer;
 using AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories.Core;
 using AbstractSaaSTemplate.Kernel.Compilations;
 using Ninject;
@@ -31,6 +34,20 @@ namespace AbstractSaaSTemplate.Utility.Tests
             Assert.IsType<Sql.MessagesRepository>(kernel.Get<IMessagesRepository>());
             Assert.IsType<Sql.TemplatesRepository>(kernel.Get<ITemplatesRepository>());
             Assert.IsType<Sql.BlobRepository>(kernel.Get<IBlobRepository>());
+        }
+
+        [Fact]
+        public void TheRepositoriesStoreTypeNamesThatLoadAndCopyClearedValues()
+        {
+            var qualifiedName = typeof(Sql.MessagesRepository).GetMethod("GetQualifiedName", BindingFlags.NonPublic | BindingFlags.Static);
+            var storedName = (string)qualifiedName.Invoke(null, new object[] { typeof(List<EmailAddress>) });
+            Assert.Equal(typeof(List<EmailAddress>), Type.GetType(storedName));
+
+            var stored = new Message { DoNotDispatchBefore = DateTime.Now };
+            typeof(SQLServerConnectedRepositoryBase).GetMethod("CopyFromDomainToEF4", BindingFlags.NonPublic | BindingFlags.Static)
+                .MakeGenericMethod(typeof(Domain.Models.Entities.Message), typeof(Message))
+                .Invoke(null, new object[] { new Domain.Models.Entities.Message(), stored });
+            Assert.Null(stored.DoNotDispatchBefore);
         }
 
         private static readonly Dictionary<string, Type> EdmTypes = new Dictionary<string, Type>

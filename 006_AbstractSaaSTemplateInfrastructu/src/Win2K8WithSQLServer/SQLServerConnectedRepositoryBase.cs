@@ -158,7 +158,7 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer
                 {
                     // A null source is not written into a non-nullable value-type target, which
                     // keeps that target's existing value instead of failing on SetValue.
-                    if (transferedProperty.PropertyType.IsValueType && copyFromValue == null) continue;
+                    if (transferedProperty.PropertyType.IsValueType && Nullable.GetUnderlyingType(transferedProperty.PropertyType) == null && copyFromValue == null) continue;
                     // Same-named properties of differing types are skipped rather than converted,
                     // so for example an int source never writes into a long target.
                     if (property.PropertyType != transferedProperty.PropertyType)

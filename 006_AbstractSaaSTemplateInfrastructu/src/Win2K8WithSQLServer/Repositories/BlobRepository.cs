@@ -162,11 +162,8 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
 
             using (var fileStream = existingFile.OpenWrite())
             {
-                // Reads from the stream's current position and needs a seekable stream, since
-                // Length is used for the buffer size.
-                var buffer = new Byte[stream.Length];
-                stream.Read(buffer, 0, buffer.Length);
-                fileStream.Write(buffer, 0, buffer.Length);
+                // Copies everything from the stream's current position.
+                stream.CopyTo(fileStream);
             }
         }
 
@@ -177,12 +174,13 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
                 var previousEntry = db.Blobs.Where(d => d.Id == entity.Id).FirstOrDefault();
                 if (previousEntry == null)
                 {
-                    // The file path is set only on insert; updates keep the stored path.
                     previousEntry = new Core.Blob();
                     db.Blobs.AddObject(previousEntry);
                     previousEntry.Id = entity.Id;
-                    previousEntry.FilePath = filePath;
                 }
+
+                // The file path is set on every save, since a new extension gives a new file name.
+                previousEntry.FilePath = filePath;
 
                 CopyFromDomainToEF4(entity, previousEntry);
                 db.SaveChanges();

@@ -122,7 +122,8 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
                                               where d.UserId.HasValue && 
                                                     d.UserId == user.Id &&
                                                     d.Login == entity.Credentials.Login &&
-                                                    d.Password == password
+                                                    d.Password == password &&
+                                                    d.RevokedAt.HasValue == false
                                               select d).FirstOrDefault();
                 if (credential == null)
                 {
@@ -272,18 +273,16 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
 
                 Core.Credential credential = (from d in context.Credentials
                                               where (d.Login == login &&
+                                                     d.RevokedAt.HasValue == false &&
                                                      (string.IsNullOrEmpty(password) || d.Password == encryptedPassword))
                                               select d).FirstOrDefault();
 
                 if (credential == null) { return null; }
                 if (!credential.UserId.HasValue) { return null; }
 
-                // At this point we know we have a Credential record featuring the provided
-                // login and password (if set). Furthermore, we have also verified that
-                // the aforementioned Credential record is tied to an @User one.
-                //
-                // Equally significant is the fact that we did not verify whether the
-                // Credential is revoked, only if the User exists.
+                // At this point we know we have an active Credential record featuring the
+                // provided login and password (if set). Furthermore, we have also verified
+                // that the aforementioned Credential record is tied to an @User one.
 
 
                 // Once we are certain, grab the User related to the Credential that was validated
@@ -864,7 +863,7 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
                                    
 
 
-                                          select users).ToArray();
+                                          select users).Distinct().ToArray();
                 }
                 else
                 {

@@ -133,8 +133,11 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
                     db.Messages.AddObject(destination);
                 }
 
+                CopyFromDomainToEF4(entity, destination);
+
                 // Any value other than MinValue becomes the earliest dispatch time; MinValue
-                // clears an earlier hold.
+                // clears an earlier hold. This comes after the copy, so it wins over the entity's
+                // own DoNotDispatchBefore.
                 if (doNotSendBefore != DateTime.MinValue)
                 {
                     destination.DoNotDispatchBefore = doNotSendBefore;
@@ -143,8 +146,6 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
                 {
                     destination.DoNotDispatchBefore = null;
                 }               
-
-                CopyFromDomainToEF4(entity, destination);
 
                 // Type names are stored without Version and PublicKeyToken, so rows written by one
                 // build of an assembly can still be deserialized after it is rebuilt with a new
@@ -206,6 +207,11 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
                     }
 
                     result.Append(part);
+                }
+                else
+                {
+                    // The brackets that close a nested type argument stay.
+                    result.Append(part.Substring(part.TrimEnd(']').Length));
                 }
             }
             return result.ToString();

@@ -110,7 +110,13 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
                                            ? new InstanceInfo()
                                            : new InstanceInfo
                                              {
-                                                 ThemeName = instanceSetup.ThemeName
+                                                 ThemeName = instanceSetup.ThemeName,
+                                                 LayoutName = instanceSetup.LayoutName,
+                                                 ColorForH1 = instanceSetup.ColorForH1,
+                                                 ColorForText = instanceSetup.ColorForText,
+                                                 ColorForHeader = instanceSetup.ColorForHeader,
+                                                 ColorForHighlightedArea = instanceSetup.ColorForHighlightedArea,
+                                                 LogoImageBlobId = instanceSetup.LogoImageBlobId
                                              };
 
 				return entity;
