@@ -2,6 +2,7 @@
 
 using System;
 using System.Globalization;
+using System.Security.Cryptography;
 
 using AbstractSaaSTemplate.Application.Configuration;
 using AbstractSaaSTemplate.Application.Localization;
@@ -96,7 +97,13 @@ namespace AbstractSaaSTemplate.Application.Services
         /// <returns>A new password</returns>
         public string GenerateNewPassword()
         {
-            return Guid.NewGuid().ToString().Substring(0, 6);
+            var randomBytes = new byte[12];
+            using (var generator = RandomNumberGenerator.Create())
+            {
+                generator.GetBytes(randomBytes);
+            }
+
+            return Convert.ToBase64String(randomBytes);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Security.Cryptography;
 using AbstractSaaSTemplate.Application.Configuration;
 using AbstractSaaSTemplate.Application.Localization;
 using AbstractSaaSTemplate.Application.Templates;
@@ -105,7 +106,9 @@ namespace AbstractSaaSTemplate.Application.Services {
             if (installed)
                 return new SetupInstallationResult(SetupInstallationResultState.TheApplicationHasAlreadyBeenInstalled);
 
-            string password = System.Guid.NewGuid().ToString().Substring(0, 6).ToUpperInvariant();
+            var randomBytes = new byte[12];
+            using (var generator = RandomNumberGenerator.Create()) generator.GetBytes(randomBytes);
+            string password = Convert.ToBase64String(randomBytes);
 
             bool success = PerformInstallationStep01(
                 encryptionParaphrase,

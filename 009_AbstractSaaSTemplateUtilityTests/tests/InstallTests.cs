@@ -20,7 +20,7 @@ namespace AbstractSaaSTemplate.Utility.Tests
             Assert.IsType<ViewResult>(wizard["invalid"]);
             Assert.Equal("Step2", Assert.IsType<PartialViewResult>(wizard["step1"]).ViewName);
             Assert.Equal("StepSuccess", Assert.IsType<PartialViewResult>(wizard["step2"]).ViewName);
-            Assert.False(string.IsNullOrEmpty(TestApplication.StaffAdminPassword));
+            Assert.True(TestApplication.StaffAdminPassword.Length >= 16);
             Assert.True(Configurator.GetConfigurationByKey<bool>(ConfigurationKeys.Installed));
 
             // The generated password opens a session for the staff administrator.
