@@ -4,6 +4,7 @@ using System.Text;
 using AbstractSaaSTemplate.Application.Infrastructure.Tasks;
 using AbstractSaaSTemplate.Application.Localization;
 using AbstractSaaSTemplate.Domain.Models.Entities;
+using AbstractSaaSTemplate.Domain.Models.ValueObjects;
 using AbstractSaaSTemplate.Domain.Repositories;
 using AbstractSaaSTemplate.Domain.Services;
 using AbstractSaaSTemplate.Infrastructure.AspNetProviders.Exceptions;
@@ -20,6 +21,9 @@ namespace AbstractSaaSTemplate.Utility.Tests
         {
             var factory = new ApplicationFactory();
             var staff = ScheduleWelcomeMessage(factory);
+            // A message held until later is not sent now.
+            var later = new Message(new EmailAddress("Staff", TestApplication.StaffAdminEmail), new[] { new EmailAddress("Later", "later@example.com") }, new EmailMessage { Subject = "Later", Body = "Later" });
+            factory.CreateRepositoryFor<IMessagesRepository>().ScheduleMessageForDispatch(later, DateTime.Now.AddHours(1));
 
             using (var smtp = new SmtpListener(TestApplication.SmtpPort))
             {

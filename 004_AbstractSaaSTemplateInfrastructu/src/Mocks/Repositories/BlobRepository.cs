@@ -34,10 +34,14 @@ namespace AbstractSaaSTemplate.Infrastructure.Mocks.Repositories {
 				storedItem.Stream = new MemoryStream();
 			}// if
 
-			// Bytes are appended from the source stream's current position; on update they go
-			// after what is already stored, and the stored stream is left positioned at its end.
-			entity.Stream.CopyTo(storedItem.Stream);
+			// The stored copy takes the bytes from the source stream's current position, replacing
+			// what it held, and is rewound so that a read returns them.
+			var storedStream = storedItem.Stream;
+			storedStream.SetLength(0);
+			entity.Stream.CopyTo(storedStream);
+			storedStream.Position = 0;
 			InMemoryRepositoryHelper.CopyDataAcrossEntity(entity, storedItem);
+			storedItem.Stream = storedStream;
 		}// AddOrUpdateBlob
 
 		public Blob GetBlobById(Guid id) {

@@ -194,9 +194,8 @@ namespace AbstractSaaSTemplate.Infrastructure.Mocks.Repositories
             var encryptedPassword = Cypher.Encrypt(password);
 
             // Unlike the login-only overload, the login match here is case-sensitive and uses the
-            // current culture. Both byte arrays are turned into ASCII strings and compared as
-            // strings, so any bytes above 127 become the same replacement character.
-            var user = UsersTable.Where(d => String.Compare(d.Credentials.Login, login, false, CultureInfo.CurrentCulture) == 0 && Encoding.ASCII.GetString(d.Credentials.Password.ToArray()) == Encoding.ASCII.GetString(encryptedPassword)).FirstOrDefault();
+            // current culture. The byte arrays are compared byte by byte.
+            var user = UsersTable.Where(d => String.Compare(d.Credentials.Login, login, false, CultureInfo.CurrentCulture) == 0 && d.Credentials.Password.SequenceEqual(encryptedPassword)).FirstOrDefault();
             return user;
         }
 
@@ -456,12 +455,12 @@ namespace AbstractSaaSTemplate.Infrastructure.Mocks.Repositories
         private static IEnumerable<User> GetUsersForSameTenantsOf(long userId)
         {
             // The requester's tenant Ids are collected first, then everyone linked to any of those
-            // tenants is returned, the requester included. A user sharing two tenants appears
-            // twice. A requester with no tenant links gets an empty result.
+            // tenants is returned once, the requester included. A requester with no tenant links
+            // gets an empty result.
             var tenantIds = UserTenantsTable.Where(d => d.UserId == userId).Select(d => d.TenantId).ToArray();
             var query = (from userTenants in UserTenantsTable.Where(d => tenantIds.Contains(d.TenantId))
                          join users in UsersTable on userTenants.UserId equals users.Id
-                         select users).ToArray();
+                         select users).Distinct().ToArray();
             return query;
         }
 

@@ -42,7 +42,7 @@ namespace AbstractSaaSTemplate.Infrastructure.Mocks.Repositories {
 		}// GetMessagesReadyToDispatch
 
 		public void ScheduleMessageForDispatch(Message entity) {
-			// MinValue stands for "no delay" and leaves any existing DoNotDispatchBefore
+			// MinValue stands for "no delay" and leaves the entity's own DoNotDispatchBefore
 			// untouched.
 			ScheduleMessageForDispatch(entity, DateTime.MinValue);
 		}// ScheduleMessageForDispatch
@@ -65,13 +65,13 @@ namespace AbstractSaaSTemplate.Infrastructure.Mocks.Repositories {
 				MessagesTable.Add(storedItem);
 			}// if
 
+			// The copy comes before the delay is set, so the doNotSendBefore argument wins over
+			// the entity's own DoNotDispatchBefore.
+			InMemoryRepositoryHelper.CopyDataAcrossEntity(entity, storedItem);
+
 			if(doNotSendBefore != DateTime.MinValue) {
 				storedItem.DoNotDispatchBefore = doNotSendBefore;
 			}// if
-
-			// The copy comes after the delay is set, so a writable DoNotDispatchBefore on the
-			// entity overwrites the doNotSendBefore argument.
-			InMemoryRepositoryHelper.CopyDataAcrossEntity(entity, storedItem);
 		}// ScheduleMessageForDispatch
 
 		public void MarkMessageAsDispatched(Guid id) {

@@ -50,11 +50,10 @@ namespace AbstractSaaSTemplate.Infrastructure.Mocks.Repositories {
 				throw new ArgumentNullException("entity");
 
 			var storedItem = TemplatesTable
-				.Where(d => d.Key == entity.Key)
+				.Where(d => string.Compare(d.Key, entity.Key, StringComparison.OrdinalIgnoreCase) == 0)
 				.FirstOrDefault();
-			// Keys compare case-sensitively here but lookups ignore case, so
-			// "welcomemessageforadministrator" would add a second row that both lookups could then
-			// return.
+			// Keys compare ignoring case, as the lookups do, so "welcomemessageforadministrator"
+			// updates the existing row.
 			if(storedItem == null) {
 				storedItem = new Template() {
 					Key = entity.Key

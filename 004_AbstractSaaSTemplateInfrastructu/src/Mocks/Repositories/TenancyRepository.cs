@@ -97,9 +97,9 @@ namespace AbstractSaaSTemplate.Infrastructure.Mocks.Repositories
                 // Passed to the exception to name the property whose value is duplicated.
                 var uniqueKeyProperty = entity.GetType().GetProperty("Key");
 
-                // This key comparison is ordinal and case-sensitive, unlike GetTenantByKey.
+                // This key comparison ignores case, like GetTenantByKey.
                 if (targetEntity == null &&
-                    Tenants.Any(d => d.Key == entity.Key))
+                    Tenants.Any(d => String.Compare(d.Key, entity.Key, StringComparison.OrdinalIgnoreCase) == 0))
                 {
                     throw new AttemptToPersistEntityWithDuplicatedUniqueKeyException(uniqueKeyProperty);
                 }
@@ -109,7 +109,7 @@ namespace AbstractSaaSTemplate.Infrastructure.Mocks.Repositories
                 if (targetEntity != null)
                 {
                     var otherEntityWithUniqueKey = Tenants
-                        .Where(d => d.Key == entity.Key)
+                        .Where(d => String.Compare(d.Key, entity.Key, StringComparison.OrdinalIgnoreCase) == 0)
                         .FirstOrDefault();
 
                     if (otherEntityWithUniqueKey != null &&

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -13,12 +14,13 @@ namespace AbstractSaaSTemplate.Infrastructure.Mocks.Repositories.Core {
 	/// </summary>
 	internal static class InMemoryRepositoryHelper {
 
-		static readonly IDictionary<Type, object> innerDataSources = new Dictionary<Type, object>();
+		static readonly IDictionary<Type, object> innerDataSources = new ConcurrentDictionary<Type, object>();
 
 		internal static IList<TEntity> GetTable<TEntity>() where TEntity : PersistentEntityBase {
 			var type = typeof(TEntity);
 			// Double-checked creation: the lock is only taken when the type is missing, and the
-			// second check stops two threads adding the same key twice.
+			// second check stops two threads adding the same key twice; the concurrent dictionary
+			// can be read while a key is being added.
 			if(!innerDataSources.ContainsKey(type))
 				lock(innerDataSources) {
 					if(!innerDataSources.ContainsKey(type))
