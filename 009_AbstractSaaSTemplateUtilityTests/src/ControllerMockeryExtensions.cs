@@ -37,8 +37,7 @@ namespace AbstractSaaSTemplate.Utility.Tests.UI.Utilities
         /// <param name="baseController">Base Controller</param>
         public static void MockForTesting(this Controller baseController)
         {
-            // This runs with the default authority, the action "Index" and GET. The verb applies
-            // only when no earlier context is cached.
+            // This runs with the default authority, the action "Index" and GET.
             MockForTesting(baseController, string.Empty, HttpVerbs.Get);
         }
 
@@ -50,10 +49,11 @@ namespace AbstractSaaSTemplate.Utility.Tests.UI.Utilities
         /// <param name="queryString">Used to generate the query string for the Request.QueryString collection.</param>
         public static void MockForTesting(this Controller baseController, string urlAuthority, IDictionary<string, string> queryString)
         {
-            // QueryString is static and is only assigned here, so a dictionary passed once is
-            // still applied by later overloads that take no query string.
+            // QueryString is static; it is cleared once this setup is built, so later overloads
+            // that take no query string get none.
             QueryString = queryString;
             MockForTesting(baseController, urlAuthority, string.Empty, HttpVerbs.Get);
+            QueryString = null;
         }
 
         /// <summary>
@@ -183,13 +183,13 @@ namespace AbstractSaaSTemplate.Utility.Tests.UI.Utilities
             if (ControllerContext != null)
             {
                 // Reuse path: when a context was built by an earlier call, the session, route
-                // data, verb, headers, query string, form and cookies are copied from that cached
-                // request, so the verb passed to this call has no effect after the first call.
+                // data, headers, query string, form and cookies are copied from that cached
+                // request; the verb is this call's.
                 moqHttpSession = new FakeHttpObjects.MockHttpSession(TraditionalHttpContext.Session);
                 var requestContext = RequestContext;
                 var cachedRequest = ControllerContext.HttpContext.Request;
                 moqRequestContext.SetupGet(x => x.RouteData).Returns(requestContext.RouteData);
-                moqHttpRequestBase.SetupGet(x => x.HttpMethod).Returns(cachedRequest.HttpMethod);
+                moqHttpRequestBase.SetupGet(x => x.HttpMethod).Returns(verb.ToString());
                 moqHttpRequestBase.SetupGet(x => x.ApplicationPath).Returns(cachedRequest.ApplicationPath);
                 moqHttpRequestBase.SetupGet(x => x.FilePath).Returns(cachedRequest.FilePath);
                 // The URL is the only request value rebuilt on reuse, so a new authority, action
@@ -205,12 +205,8 @@ namespace AbstractSaaSTemplate.Utility.Tests.UI.Utilities
                 // written to the response also shows up on the request.
                 moqHttpResponseBase.SetupGet(x => x.Cookies).Returns(cachedRequest.Cookies);
                 moqHttpResponseBase.Setup(x => x.ApplyAppPathModifier(It.IsAny<string>())).Returns<string>(s => s);
-                // The stream is disposed when this block ends. The writer returned for Output
-                // wraps a disposed MemoryStream.
-                using (var memoryStream = new MemoryStream())
-                {
-                    moqHttpResponseBase.SetupGet(x => x.Output).Returns(new StreamWriter(memoryStream));
-                }
+                // The writer returned for Output wraps a memory stream that stays open.
+                moqHttpResponseBase.SetupGet(x => x.Output).Returns(new StreamWriter(new MemoryStream()));
             }
             else
             {
@@ -229,10 +225,7 @@ namespace AbstractSaaSTemplate.Utility.Tests.UI.Utilities
                 moqHttpRequestBase.SetupGet(x => x.RequestContext).Returns(moqRequestContext.Object);
                 moqHttpResponseBase.SetupGet(x => x.Cookies).Returns(httpCookieCollection);
                 moqHttpResponseBase.Setup(x => x.ApplyAppPathModifier(It.IsAny<string>())).Returns<string>(s => s);
-                using (var memoryStream = new MemoryStream())
-                {
-                    moqHttpResponseBase.SetupGet(x => x.Output).Returns(new StreamWriter(memoryStream));
-                }
+                moqHttpResponseBase.SetupGet(x => x.Output).Returns(new StreamWriter(new MemoryStream()));
             }
 
             // Generate a legacy HttpContext because Microsoft didn't finish HttpContextBase yet
@@ -262,8 +255,13 @@ namespace AbstractSaaSTemplate.Utility.Tests.UI.Utilities
             // This attaches the fake session so that HttpContext.Current.Session and the wrapper's
             // Session both resolve to it.
             SessionStateUtility.AddHttpSessionStateToContext(httpContext, moqHttpSession);
-            var httpContextWrapper = new HttpContextWrapper(httpContext);
-            var httpContextBase = httpContextWrapper as HttpContextBase;
+            // The real request built above reads as GET, so the controller's request wraps it
+            // with the mocked verb.
+            var requestWithVerb = new Mock<HttpRequestWrapper>(httpContext.Request) { CallBase = true };
+            requestWithVerb.SetupGet(x => x.HttpMethod).Returns(moqHttpRequestBase.Object.HttpMethod);
+            var httpContextWrapper = new Mock<HttpContextWrapper>(httpContext) { CallBase = true };
+            httpContextWrapper.SetupGet(x => x.Request).Returns(requestWithVerb.Object);
+            var httpContextBase = httpContextWrapper.Object as HttpContextBase;
 
             // This runs the application's own view engine, global filter and settings registration
             // on every call. Registration that adds to the static ViewEngines.Engines and
