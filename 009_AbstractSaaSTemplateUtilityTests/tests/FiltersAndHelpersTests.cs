@@ -1,11 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Web;
 using System.Web.Hosting;
 using System.Web.Mvc;
 using System.Web.Routing;
 using System.Web.SessionState;
+using AbstractSaaSTemplate.Application.Configuration;
 using AbstractSaaSTemplate.Application.Localization;
 using AbstractSaaSTemplate.Application.Routing;
 using AbstractSaaSTemplate.Domain.Models.Entities;
@@ -21,6 +24,7 @@ using AbstractSaaSTemplate.UI.Web.Helpers;
 using AbstractSaaSTemplate.Utility.Tests.UI.Utilities;
 using AbstractSaaSTemplate.Utility.Tests.UI.Utilities.FakeHttpObjects;
 using AbstractSaaSTemplate.Web.UI.Helpers;
+using BRIMEBEX.Framework.Configuration;
 using Moq;
 using Xunit;
 
@@ -35,23 +39,39 @@ namespace AbstractSaaSTemplate.Utility.Tests
             TestApplication.NewUser("tenant.admin@example.com", "a password", AccessLevels.Tenant, AccessRoles.Administrator);
             TestApplication.NewUser("plain.operator@example.com", "a password", AccessLevels.Distributor, AccessRoles.Operator);
 
-            Assert.False(Authorized(null));
-            Assert.False(Authorized("tenant.admin@example.com"));
-            Assert.False(Authorized("plain.operator@example.com"));
-            Assert.True(Authorized(TestApplication.StaffAdminEmail));
+            Assert.False(Authorized(null, "ListTenants", HttpVerbs.Get));
+            Assert.False(Authorized("tenant.admin@example.com", "ListTenants", HttpVerbs.Get));
+            Assert.False(Authorized("plain.operator@example.com", "ListTenants", HttpVerbs.Get));
+            Assert.True(Authorized(TestApplication.StaffAdminEmail, "ListTenants", HttpVerbs.Get));
+
+            // Resending a welcome message needs a signed-in tenants manager and the form's token.
+            Assert.False(Authorized(null, "ResendWelcomeMessage", HttpVerbs.Post));
+            Assert.False(Authorized(TestApplication.StaffAdminEmail, "ResendWelcomeMessage", HttpVerbs.Post));
         }
 
         /// <summary>
-        /// Runs the attribute that guards ListTenants for a request of the given login.
+        /// Runs the authorization filters that guard a TenantController action for a request of
+        /// the given login, with no anti-forgery token.
         /// </summary>
-        private static bool Authorized(string login)
+        private static bool Authorized(string login, string actionName, HttpVerbs verb)
         {
-            var controller = TestApplication.Controller<TenantController>("ListTenants", HttpVerbs.Get);
+            var controller = TestApplication.Controller<TenantController>(actionName, verb);
             TestApplication.SignIn(login);
-            var action = new ReflectedControllerDescriptor(typeof(TenantController)).FindAction(controller.ControllerContext, "ListTenants");
+            var action = new ReflectedControllerDescriptor(typeof(TenantController)).FindAction(controller.ControllerContext, actionName);
             var context = new AuthorizationContext(controller.ControllerContext, action);
 
-            new FeatureAuthorizationAttribute(AccessLevels.Distributor, ControlledFeatures.TenantsManagement).OnAuthorization(context);
+            try
+            {
+                foreach (var filter in action.GetCustomAttributes(typeof(FilterAttribute), true).OfType<IAuthorizationFilter>())
+                {
+                    filter.OnAuthorization(context);
+                    if (context.Result != null) { return false; }
+                }
+            }
+            catch (HttpAntiForgeryException)
+            {
+                return false;
+            }
 
             return context.Result == null;
         }
@@ -61,7 +81,9 @@ namespace AbstractSaaSTemplate.Utility.Tests
         {
             TestApplication.EnsureInstalled();
             var blob = new Blob { OriginalName = "notes.txt", ContentType = "text/plain", Stream = new MemoryStream(Encoding.UTF8.GetBytes("some notes")) };
-            new ApplicationFactory().CreateRepositoryFor<IBlobRepository>().AddOrUpdateBlob(blob);
+            var blobs = new ApplicationFactory().CreateRepositoryFor<IBlobRepository>();
+            blobs.AddOrUpdateBlob(blob);
+            Assert.Equal("some notes", new StreamReader(blobs.GetBlobById(blob.Id).Stream).ReadToEnd());
 
             var missing = Download(null, TextWriter.Null);
             Assert.Equal(500, missing.StatusCode);
@@ -112,6 +134,39 @@ namespace AbstractSaaSTemplate.Utility.Tests
 
             routeData.DataTokens.Remove(DataTokens.ActiveTenant);
             Assert.Contains("/Content/Themes/Default/site.css", Html(routeData).StyleSheet("site").ToString());
+            Assert.Contains("href=\"/Content/print.css\"", Html(routeData).StyleSheet("~/Content/print.css").ToString());
+
+            // Keyed on the first path segment, a query string is no part of the key.
+            Configurator.AddOrUpdateConfigurationEntry(ConfigurationKeys.AppBaseDomain, "example.com/{0}");
+            try
+            {
+                HttpContext.Current = new HttpContext(new SimpleWorkerRequest("/", AppDomain.CurrentDomain.BaseDirectory, "light.example.com", "page=2", TextWriter.Null));
+                new MvcApplication(tenancy).ProcessRouteDataForTenancy();
+                var tenant = (Tenant)HttpContext.Current.Request.RequestContext.RouteData.DataTokens[DataTokens.ActiveTenant];
+                Assert.Equal("light.example.com", tenant?.Key);
+            }
+            finally
+            {
+                Configurator.AddOrUpdateConfigurationEntry(ConfigurationKeys.AppBaseDomain, "{0}");
+            }
+        }
+
+        [Fact]
+        public void EachMockedRequestHasItsOwnVerbAndQueryAndAWritableResponse()
+        {
+            var controller = TestApplication.Controller<HomeController>("Index", HttpVerbs.Post);
+            Assert.Equal("POST", controller.Request.HttpMethod, ignoreCase: true);
+
+            controller.MockForTesting(null, new Dictionary<string, string> { { "page", "2" } });
+            Assert.Equal("GET", controller.Request.HttpMethod, ignoreCase: true);
+            Assert.Equal("2", controller.Request.QueryString["page"]);
+
+            controller.MockForTesting("Index", HttpVerbs.Post);
+            Assert.Equal("POST", controller.Request.HttpMethod, ignoreCase: true);
+            Assert.Null(controller.Request.QueryString["page"]);
+
+            controller.Response.Write(new string('x', 5000));
+            controller.Response.Flush();
         }
 
         private static HtmlHelper Html(RouteData routeData)

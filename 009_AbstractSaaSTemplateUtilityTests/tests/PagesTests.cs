@@ -90,6 +90,23 @@ namespace AbstractSaaSTemplate.Utility.Tests
             var users = (IEnumerable<User>)Assert.IsType<ViewResult>(list.ListUsers()).Model;
             var created = users.Single(u => u.EmailAddress == "new.operator@example.com");
             Assert.Equal(AccessLevels.Distributor, created.AccessLevel);
+
+            // An edit that leaves the password blank keeps it.
+            var edit = TestApplication.Controller<UserController>("CreateOrEditUser", HttpVerbs.Post);
+            TestApplication.SignIn(TestApplication.StaffAdminEmail);
+            form.LastName = "Renamed";
+            form.Password = null;
+            Assert.IsType<RedirectToRouteResult>(edit.CreateOrEditUser(created.Id, form));
+            Assert.Equal("Renamed", created.LastName);
+            Assert.True(new ApplicationFactory().CreateServiceFor<IMembershipService>().CheckCredentials("new.operator@example.com", "a password"));
+
+            // A tenant's administrator cannot edit a user outside the tenant.
+            var editor = TestApplication.NewUser("editor@tenant-alpha.com", "a password", AccessLevels.Tenant, AccessRoles.Administrator);
+            new ApplicationFactory().CreateRepositoryFor<IMembershipRepository>().AssociateUserWithTenant(editor.Id, 1);
+            var foreign = TestApplication.Controller<UserController>("CreateOrEditUser", HttpVerbs.Post);
+            TestApplication.SignIn("editor@tenant-alpha.com");
+            Assert.IsType<HttpNotFoundResult>(foreign.CreateOrEditUser(created.Id, new CreateOrEditUserForm { FirstName = "Taken", LastName = "Over", EmailAddress = "taken@example.com", Login = "taken@example.com", Password = "taken" }));
+            Assert.Equal("new.operator@example.com", created.Credentials.Login);
         }
 
         [Fact]
@@ -119,6 +136,7 @@ namespace AbstractSaaSTemplate.Utility.Tests
             Assert.Equal("pt-BR", gamma.Culture.Name);
             var administrators = (Dictionary<Tenant, User>)list.ViewBag.TenantsAdministrators;
             Assert.Equal("gina@gamma.example.com", administrators[gamma].Credentials.Login);
+            Assert.True(administrators[gamma].Credentials.RetrievePassword().Length >= 16);
 
             var queued = new ApplicationFactory().CreateRepositoryFor<IMessagesRepository>().GetMessagesReadyToDispatch(100, 0);
             Assert.Contains(queued, m => m.ToAddressList.Cast<EmailAddress>().Any(a => a.Address == "gina@gamma.example.com"));

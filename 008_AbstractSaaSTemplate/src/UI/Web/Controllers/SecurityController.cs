@@ -72,8 +72,13 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
             if (this.ModelState.IsValid)
             {
                 var user = ServiceForMemberships.ActiveUser;
-                // Every role and feature name is walked, not just the posted keys, so a checkbox
-                // that is missing from the post counts as unchecked.
+                // As on the page, only the features available at the active user's level are set.
+                var availableFeatures = ServiceForMemberships
+                    .GetAllFeaturesForLevel(user.AccessLevel)
+                    .Select(d => d.Feature)
+                    .ToArray();
+                // Every role and available feature is walked, not just the posted keys, so a
+                // checkbox that is missing from the post counts as unchecked.
                 var roleNames = Enum.GetNames(typeof(Domain.Models.Enumerators.AccessRoles));
                 foreach (var roleName in roleNames)
                 {
@@ -100,7 +105,7 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
                             continue;
                         }
 
-                        if (feature == Domain.Models.Enumerators.ControlledFeatures.None)
+                        if (feature == Domain.Models.Enumerators.ControlledFeatures.None || !availableFeatures.Contains(feature))
                         {
                             continue;
                         }

@@ -69,6 +69,8 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
+        [FeatureAuthorization(AccessLevels.Distributor, ControlledFeatures.TenantsManagement)]
         public void ResendWelcomeMessage(long tenantId)
         {
             var tenant = RepositoryForTenancy.GetTenantById(tenantId);
@@ -207,6 +209,7 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
 
                 User administrator = null;
                 var tenantAdministratorCollection = RepositoryForMembership.GetUsersByTenantIdAndRole(tenant.Id, AccessRoles.Administrator);
+                var administratorIsNew = tenantAdministratorCollection.Count() == 0;
                 if (tenantAdministratorCollection.Count() != 0)
                 { administrator = tenantAdministratorCollection.FirstOrDefault(); }
 
@@ -232,7 +235,9 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
 
                 var activeUser = ServiceForMemberships.ActiveUser;
                 var loginUrl = Url.AbsoluteAction("Index", "Dashboard");
-                ServiceForMessaging.SendWelcomeMessageForTenant(activeUser.Id, tenant.Id, administrator.Id, new Uri(loginUrl));
+                // Only a new administrator gets the welcome message; ResendWelcomeMessage sends it again.
+                if (administratorIsNew)
+                    ServiceForMessaging.SendWelcomeMessageForTenant(activeUser.Id, tenant.Id, administrator.Id, new Uri(loginUrl));
 
                 return RedirectToAction("ListTenants");
             }

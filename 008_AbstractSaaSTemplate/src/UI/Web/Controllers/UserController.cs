@@ -1,6 +1,7 @@
 namespace AbstractSaaSTemplate.UI.Web.Controllers
 {
     using System;
+    using System.Linq;
     using System.Web;
     using System.Web.Mvc;
     using AbstractSaaSTemplate.Application.Localization;
@@ -197,7 +198,9 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
 
             if (id != null)
             {
-                var user = RepositoryForMembership.GetUserById(id.Value);
+                // Only a user the active user may list is shown.
+                var activeUser = ServiceForMembership.ActiveUser;
+                var user = RepositoryForMembership.GetUsers(activeUser.Id, activeUser.AccessLevel).FirstOrDefault(d => d.Id == id.Value);
                 if (user != null)
                 {
                     inputResult = new CreateOrEditUserForm(AccessRoles.Administrator | AccessRoles.Operator);
@@ -231,15 +234,26 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
             if (ModelState.IsValid)
             {
                 var user = default(Domain.Models.Entities.User);
+                var activeUser = ServiceForMembership.ActiveUser;
 
+                // Only a user the active user may list can be edited.
                 if (id != null)
-                    user = RepositoryForMembership.GetUserById((long)id);
+                {
+                    user = RepositoryForMembership.GetUsers(activeUser.Id, activeUser.AccessLevel).FirstOrDefault(d => d.Id == id);
+                    if (user == null)
+                        return HttpNotFound();
+                }
 
                 if (user == null)
                 {
-                    user = new Domain.Models.Entities.User();
+                    // A new user needs a password.
+                    if (String.IsNullOrWhiteSpace(input.Password))
+                    {
+                        ModelState.AddModelError("Password", String.Format(System.Globalization.CultureInfo.CurrentUICulture, Messages.TheFieldXIsRequired, Expressions.Password));
+                        return Result(input);
+                    }
 
-                    var activeUser = ServiceForMembership.ActiveUser;
+                    user = new Domain.Models.Entities.User();
                     user.AccessLevel = activeUser.AccessLevel;
                 }
 
@@ -258,7 +272,9 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
                 }
 
                 user.Credentials.Login = input.Login;
-                user.Credentials.SetPassword(input.Password);
+                // A blank password on edit keeps the current one.
+                if (!String.IsNullOrWhiteSpace(input.Password))
+                    user.Credentials.SetPassword(input.Password);
 
                 RepositoryForMembership.AddOrUpdateUser(user);
 

@@ -23,6 +23,11 @@ namespace AbstractSaaSTemplate.UI.Web.Helpers
                 new Dictionary<ControlledFeatures, ControlledFeatureInfo>();
 
         /// <summary>
+        /// Set once the cache is filled, so that no caller reads it while it is being filled.
+        /// </summary>
+        private static volatile bool definitionsInitialized;
+
+        /// <summary>
         /// Returns null rather than throwing when the service is null, as do the other lookups
         /// here.
         /// </summary>
@@ -118,16 +123,20 @@ namespace AbstractSaaSTemplate.UI.Web.Helpers
 
         private static void InitializeDefinitions()
         {
-            // Fast path without the lock. The count check is not repeated inside the lock, so two
-            // first callers can both scan, and the shared dictionary can be read while it is being
-            // filled.
-            if (accessDefinitions.Count != 0)
+            // Fast path without the lock, once the cache is complete; the check is repeated inside
+            // the lock, so only the first caller scans.
+            if (definitionsInitialized)
             {
                 return;
             }
 
             lock (accessDefinitions)
             {
+                if (definitionsInitialized)
+                {
+                    return;
+                }
+
                 var executeAssembly = Assembly.GetExecutingAssembly();
                 var controllerParentType = typeof(ApplicationController);
 
@@ -183,6 +192,8 @@ namespace AbstractSaaSTemplate.UI.Web.Helpers
                         AddOrUpdateFeature(attribute.Features, attribute.Levels, controllerName, actionName, attribute.LandingAction);
                     }
                 }
+
+                definitionsInitialized = true;
             }
         }
 

@@ -73,7 +73,7 @@ namespace AbstractSaaSTemplate.UI.Web.Helpers
             // the placeholder leads, as in "{0}.example.com", tenants are told apart by host; if
             // not, by the first path segment.
             string key = string.Format(CultureInfo.InvariantCulture, defaultDomain, "--key--");
-            string requestPath = HttpContext.Current.Request.Url.PathAndQuery;
+            string requestPath = HttpContext.Current.Request.Url.AbsolutePath;
 
             string mainUrl = string.Empty;
             if (key.StartsWith("--key--", StringComparison.OrdinalIgnoreCase))
@@ -90,8 +90,7 @@ namespace AbstractSaaSTemplate.UI.Web.Helpers
                         new char[] { '/' },
                         StringSplitOptions.RemoveEmptyEntries);
 
-                    // In path mode the query is part of PathAndQuery, so a bare "/?x=1" yields
-                    // "?x=1" as the key.
+                    // Only the path is split, so a query string never becomes the key.
                     mainUrl = routePhases.FirstOrDefault();
                 }
             }

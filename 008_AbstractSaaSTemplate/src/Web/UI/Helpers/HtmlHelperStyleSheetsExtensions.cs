@@ -34,12 +34,11 @@ namespace AbstractSaaSTemplate.Web.UI.Helpers
 
             var builder = new TagBuilder("link");
 
-            // Strips the extension so it can be re-added after the theme path is built. Replace
-            // removes only the lowercase ".css", wherever it appears in the name, so "main.CSS"
-            // keeps its suffix.
-            if (fileName.EndsWith(".css", System.StringComparison.OrdinalIgnoreCase))
+            // Strips the extension of a bare name, in any case, so it can be re-added after the
+            // theme path is built; an app-relative path keeps its own.
+            if (!fileName.Contains("~") && fileName.EndsWith(".css", System.StringComparison.OrdinalIgnoreCase))
             {
-                fileName = fileName.Replace(".css", String.Empty);
+                fileName = fileName.Substring(0, fileName.Length - ".css".Length);
             }
 
             var selectedThemeValue = helper.GetThemeFromActiveTenant().ToString();

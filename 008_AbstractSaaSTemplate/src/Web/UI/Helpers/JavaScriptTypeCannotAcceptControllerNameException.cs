@@ -26,8 +26,8 @@ namespace AbstractSaaSTemplate.Web.UI.Helpers
         public JavaScriptTypeCannotAcceptControllerNameException(JavaScriptType type, string controllerName)
             : this(FormatMessage(type, controllerName))
         {
-            // These are set only here, after the chained constructor has already built the message
-            // from the same arguments. The other constructors leave them at their defaults.
+            // These are set here, after the chained constructor has already built the message from
+            // the same arguments, and restored by the serialization constructor.
             JavaScriptType = type;
             ControllerName = controllerName;
         }
@@ -61,6 +61,8 @@ namespace AbstractSaaSTemplate.Web.UI.Helpers
           global::System.Runtime.Serialization.StreamingContext context)
             : base(info, context)
         {
+            JavaScriptType = (JavaScriptType)info.GetValue("Type", typeof(JavaScriptType));
+            ControllerName = info.GetString("ControllerName");
         }
 
         /// <summary>

@@ -102,7 +102,8 @@ namespace AbstractSaaSTemplate.UI.Web.Content.Blobs
             var result = new byte[blob.Stream.Length];
 
             blob.Stream.Position = 0;
-            blob.Stream.Read(result, 0, result.Length);
+            for (int read = 0, count = 1; read < result.Length && count > 0; read += count)
+                count = blob.Stream.Read(result, read, result.Length - read);
 
             //// build your response
             context.Response.ContentType = blob.ContentType;

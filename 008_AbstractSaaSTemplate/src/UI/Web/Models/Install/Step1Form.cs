@@ -7,14 +7,13 @@ namespace AbstractSaaSTemplate.UI.Web.Models.Install
     public class Step1Form : ActionForm
     {
         /// <summary>
-        /// The pattern allows only a 2 or 3 letter final domain part, so an address ending in a
-        /// longer top-level domain is rejected.
+        /// The pattern asks for a final domain part of 2 letters or more.
         /// </summary>
         [Required(ErrorMessageResourceType = typeof(Messages), ErrorMessageResourceName = "TheFieldXIsRequired")]
         [StringLength(255, MinimumLength = 2, ErrorMessageResourceType = typeof(Messages), ErrorMessageResourceName = "TheLengthOfFieldXIsWrong")]
         [Display(ResourceType = typeof(Expressions), Name = "StaffAdminEmailAddress")]
         [DataType(DataType.EmailAddress)]
-        [RegularExpression(@"^[\w\.=-]+@[\w\.-]+\.[\w]{2,3}$", ErrorMessageResourceType = typeof(Messages), ErrorMessageResourceName = "TheFieldXIsInvalid")]
+        [RegularExpression(@"^[\w\.=-]+@[\w\.-]+\.[\w]{2,}$", ErrorMessageResourceType = typeof(Messages), ErrorMessageResourceName = "TheFieldXIsInvalid")]
         public string StaffAdminEmailAddress { get; set; }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace AbstractSaaSTemplate.UI.Web.Models.Install
         [StringLength(255, MinimumLength = 2, ErrorMessageResourceType = typeof(Messages), ErrorMessageResourceName = "TheLengthOfFieldXIsWrong")]
         [Display(ResourceType = typeof(Expressions), Name = "EmailDefaultSenderEmailAddress")]
         [DataType(DataType.EmailAddress)]
-        [RegularExpression(@"^[\w\.=-]+@[\w\.-]+\.[\w]{2,3}$", ErrorMessageResourceType = typeof(Messages), ErrorMessageResourceName = "TheFieldXIsInvalid")]
+        [RegularExpression(@"^[\w\.=-]+@[\w\.-]+\.[\w]{2,}$", ErrorMessageResourceType = typeof(Messages), ErrorMessageResourceName = "TheFieldXIsInvalid")]
         public string EmailDefaultSenderEmailAddress { get; set; }
 
         /// <summary>

@@ -108,7 +108,7 @@ namespace AbstractSaaSTemplate.UI.Web.Models.Tenant
         [StringLength(255, MinimumLength = 2, ErrorMessageResourceType = typeof(Messages), ErrorMessageResourceName = "TheLengthOfFieldXIsWrong")]
         [Display(ResourceType = typeof(Expressions), Name = "AdministratorEmailAddress")]
         [DataType(DataType.EmailAddress)]
-        [RegularExpression(@"^[\w\.=-]+@[\w\.-]+\.[\w]{2,3}$", ErrorMessageResourceType = typeof(Messages), ErrorMessageResourceName = "TheFieldXIsInvalid")]
+        [RegularExpression(@"^[\w\.=-]+@[\w\.-]+\.[\w]{2,}$", ErrorMessageResourceType = typeof(Messages), ErrorMessageResourceName = "TheFieldXIsInvalid")]
         public string AdministratorEmailAddress { get; set; }
     }
 }

@@ -39,7 +39,7 @@ namespace AbstractSaaSTemplate.UI.Web.Models.User
         [StringLength(255, MinimumLength = 2, ErrorMessageResourceType = typeof(Messages), ErrorMessageResourceName = "TheLengthOfFieldXIsWrong")]
         [Display(ResourceType = typeof(Expressions), Name = "EmailAddress")]
         [DataType(DataType.EmailAddress)]
-        [RegularExpression(@"^[\w\.=-]+@[\w\.-]+\.[\w]{2,3}$", ErrorMessageResourceType = typeof(Messages), ErrorMessageResourceName = "TheFieldXIsInvalid")]
+        [RegularExpression(@"^[\w\.=-]+@[\w\.-]+\.[\w]{2,}$", ErrorMessageResourceType = typeof(Messages), ErrorMessageResourceName = "TheFieldXIsInvalid")]
         public string EmailAddress { get; set; }
 
         [Required(ErrorMessageResourceType = typeof(Messages), ErrorMessageResourceName = "TheFieldXIsRequired")]
@@ -48,10 +48,9 @@ namespace AbstractSaaSTemplate.UI.Web.Models.User
         public string Login { get; set; }
 
         /// <summary>
-        /// Required on edit too: saving always sets the password from this field.
+        /// Required for a new user; left blank on edit, the user keeps the current password.
         /// </summary>
         [DataType(DataType.Password)]
-        [Required(ErrorMessageResourceType = typeof(Messages), ErrorMessageResourceName = "TheFieldXIsRequired")]
         [Display(ResourceType = typeof(Expressions), Name = "Password")]
         public string Password { get; set; }
 
