@@ -209,9 +209,9 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
 
                 User administrator = null;
                 var tenantAdministratorCollection = RepositoryForMembership.GetUsersByTenantIdAndRole(tenant.Id, AccessRoles.Administrator);
-                var administratorIsNew = tenantAdministratorCollection.Count() == 0;
                 if (tenantAdministratorCollection.Count() != 0)
                 { administrator = tenantAdministratorCollection.FirstOrDefault(); }
+                var administratorIsNew = administrator == null;
 
                 if (administrator == null)
                 {
