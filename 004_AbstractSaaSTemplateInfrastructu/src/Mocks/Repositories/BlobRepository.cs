@@ -20,36 +20,41 @@ namespace AbstractSaaSTemplate.Infrastructure.Mocks.Repositories {
 			if(entity == null)
 				throw new ArgumentNullException("entity");
 
-			var storedItem = GetBlobById(entity.Id);
-			if(storedItem == null) {
-				// An empty Id gets a new Guid, written back onto the caller's entity so the caller
-				// learns the stored id.
-				if(entity.Id == Guid.Empty)
-					entity.Id = Guid.NewGuid();
+			// The table is shared by every request, so lookups and additions take its lock.
+			lock(BlobsTable) {
+				var storedItem = GetBlobById(entity.Id);
+				if(storedItem == null) {
+					// An empty Id gets a new Guid, written back onto the caller's entity so the caller
+					// learns the stored id.
+					if(entity.Id == Guid.Empty)
+						entity.Id = Guid.NewGuid();
 
-				storedItem = new Blob();
-				BlobsTable.Add(storedItem);
+					storedItem = new Blob();
+					BlobsTable.Add(storedItem);
 
-				storedItem.Id = entity.Id;
-				storedItem.Stream = new MemoryStream();
-			}// if
+					storedItem.Id = entity.Id;
+					storedItem.Stream = new MemoryStream();
+				}// if
 
-			// The stored copy takes the bytes from the source stream's current position, replacing
-			// what it held, and is rewound so that a read returns them.
-			var storedStream = storedItem.Stream;
-			storedStream.SetLength(0);
-			entity.Stream.CopyTo(storedStream);
-			storedStream.Position = 0;
-			InMemoryRepositoryHelper.CopyDataAcrossEntity(entity, storedItem);
-			storedItem.Stream = storedStream;
+				// The stored copy takes the bytes from the source stream's current position, replacing
+				// what it held, and is rewound so that a read returns them.
+				var storedStream = storedItem.Stream;
+				storedStream.SetLength(0);
+				entity.Stream.CopyTo(storedStream);
+				storedStream.Position = 0;
+				InMemoryRepositoryHelper.CopyDataAcrossEntity(entity, storedItem);
+				storedItem.Stream = storedStream;
+			}// lock
 		}// AddOrUpdateBlob
 
 		public Blob GetBlobById(Guid id) {
-			var result = BlobsTable
-				.Where(d => d.Id == id)
-				.FirstOrDefault();
+			lock(BlobsTable) {
+				var result = BlobsTable
+					.Where(d => d.Id == id)
+					.FirstOrDefault();
 
-			return result;
+				return result;
+			}// lock
 		}// GetBlobById
 
 	}// class
