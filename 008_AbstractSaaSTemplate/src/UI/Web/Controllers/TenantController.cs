@@ -71,13 +71,17 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
         [HttpPost]
         [ValidateAntiForgeryToken]
         [FeatureAuthorization(AccessLevels.Distributor, ControlledFeatures.TenantsManagement)]
-        public void ResendWelcomeMessage(long tenantId)
+        public ActionResult ResendWelcomeMessage(long tenantId)
         {
             var tenant = RepositoryForTenancy.GetTenantById(tenantId);
-            var administrator = RepositoryForMembership.GetUsersByTenantIdAndRole(tenantId, AccessRoles.Administrator).First();
+            var administrator = RepositoryForMembership.GetUsersByTenantIdAndRole(tenantId, AccessRoles.Administrator).FirstOrDefault();
+            // An unknown tenant, or one without an administrator, has no one to welcome.
+            if (tenant == null || administrator == null)
+                return HttpNotFound();
             var activeUser = ServiceForMemberships.ActiveUser;
             var loginUrl = Url.AbsoluteAction("Index", "Dashboard");
             ServiceForMessaging.SendWelcomeMessageForTenant(activeUser.Id, tenant.Id, administrator.Id, new Uri(loginUrl));
+            return new EmptyResult();
         }
 
         //

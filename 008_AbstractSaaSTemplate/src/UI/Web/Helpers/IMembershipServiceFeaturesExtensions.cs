@@ -105,7 +105,7 @@ namespace AbstractSaaSTemplate.UI.Web.Helpers
 
                 foreach (var role in roles)
                 {
-                    var hasAccess = serviceForMemberships.HasRoleAccessToFeature(kvp.Value.Levels, role, kvp.Key);
+                    var hasAccess = serviceForMemberships.HasRoleAccessToFeature(user.AccessLevel, role, kvp.Key);
 
                     if (!hasAccess)
                     {

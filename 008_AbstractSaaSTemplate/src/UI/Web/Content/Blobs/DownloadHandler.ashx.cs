@@ -77,7 +77,8 @@ namespace AbstractSaaSTemplate.UI.Web.Content.Blobs
                 context.Response.TrySkipIisCustomErrors = true;
                 context.Response.Clear();
                 context.Response.StatusCode = 404;
-                context.Response.StatusDescription = string.Format(CultureInfo.CurrentUICulture, Messages.BlobXNotFound, blobId.ToString());
+                // The requested id is reported URL-encoded, as it came, so no line break reaches the status line
+                context.Response.StatusDescription = string.Format(CultureInfo.CurrentUICulture, Messages.BlobXNotFound, HttpUtility.UrlEncode(blobIdAsString));
                 if (!MvcApplication.LaunchedFromUnitTest)
                     context.Response.Write(context.Response.StatusDescription);
                 context.Response.End();
