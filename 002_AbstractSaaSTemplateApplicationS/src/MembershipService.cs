@@ -293,15 +293,15 @@ namespace AbstractSaaSTemplate.Application.Services
         /// <returns>True, if the role has access, otherwise false</returns>
         public bool HasRoleAccessToFeature(AccessLevels accessLevel, AccessRoles role, ControlledFeatures feature)
         {
-            var accesLevels = Enum.GetNames(typeof(AccessLevels));
+            var accessLevelNames = Enum.GetNames(typeof(AccessLevels));
 
-            foreach (var accesLevelName in accesLevels)
+            foreach (var accessLevelName in accessLevelNames)
             {
                 AccessLevels levelToBeEvaluated = 0;
 
                 // Take the name of the access level and the TryParse method will 
                 // replace the levelToBeEvaluated variable with the one parsed
-                if (!Enum.TryParse<AccessLevels>(accesLevelName, out levelToBeEvaluated))
+                if (!Enum.TryParse<AccessLevels>(accessLevelName, out levelToBeEvaluated))
                 {
                     continue;
                 }
@@ -331,8 +331,7 @@ namespace AbstractSaaSTemplate.Application.Services
         /// <returns>True, if the user has such a role, otherwise false</returns>
         public bool IsActiveUserInRole(AccessRoles role)
         {
-            var userRolesAssoociation = RepositoryForMembership.GetUserRoleAssociation(ActiveUser, role);
-            return userRolesAssoociation != null;
+            return RepositoryForMembership.GetUserRoleAssociation(ActiveUser, role) != null;
         }
 
         #endregion

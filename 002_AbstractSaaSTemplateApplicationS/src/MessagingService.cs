@@ -132,22 +132,21 @@ namespace AbstractSaaSTemplate.Application.Services {
             if (fromAddress == null) throw new ArgumentNullException("fromAddress");
             if (toAddressList == null || toAddressList.Count() == 0) throw new ArgumentNullException("toAddressList");
 
-            var dispatcher = new Message<TCustomData, TDestination> {
+            var message = new Message<TCustomData, TDestination> {
                 FromAddress = fromAddress,
                 ToAddressList = toAddressList
             };
 
-            var sourceCD = typeof (TCustomData);
+            var customDataType = typeof (TCustomData);
 
             var flags = BindingFlags.Public |
                         BindingFlags.Instance | BindingFlags.GetProperty;
 
-            var properties = sourceCD.GetProperties(flags);
+            var properties = customDataType.GetProperties(flags);
 
             foreach (var propInfo in properties) {
 
-                var originalValue = propInfo.GetValue(template.CustomData, null);
-                var value = originalValue as string;
+                var value = propInfo.GetValue(template.CustomData, null) as string;
 
                 if (string.IsNullOrWhiteSpace(value)) continue;
 
@@ -156,18 +155,18 @@ namespace AbstractSaaSTemplate.Application.Services {
 
                         var pureKey = item.Key.TrimStart('{').TrimEnd('}');
 
-                        var strippedKey = "{" + pureKey + "}";
+                        var placeholder = "{" + pureKey + "}";
 
-                        value = value.Replace(strippedKey, item.Value);
+                        value = value.Replace(placeholder, item.Value);
 
                     }
 
                 if (!string.IsNullOrWhiteSpace(value))
-                    propInfo.SetValue(dispatcher.CustomData, value, null);
+                    propInfo.SetValue(message.CustomData, value, null);
 
             }
 
-            return dispatcher;
+            return message;
 
 
         }
