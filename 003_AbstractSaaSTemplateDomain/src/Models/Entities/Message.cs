@@ -54,8 +54,7 @@ namespace AbstractSaaSTemplate.Domain.Models.Entities
 				// message.
 				foreach (var destination in base.ToAddressList)
 				{
-					var typedDestination = (TDestination)destination;
-					list.Add(typedDestination);
+					list.Add((TDestination)destination);
 				}
 
 				return list;
