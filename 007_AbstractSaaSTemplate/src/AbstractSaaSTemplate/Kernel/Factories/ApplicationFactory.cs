@@ -72,9 +72,7 @@ namespace AbstractSaaSTemplate.Kernel.Factories
         {
             TController controller = Kernel.Instance.Get<TController>();
             
-            IController treated = TreatAndRetrieveController(controller);
-            
-            return (TController) treated;
+            return (TController) TreatAndRetrieveController(controller);
         }
 
         public TService CreateServiceFor<TService>() where TService : IService
@@ -88,9 +86,7 @@ namespace AbstractSaaSTemplate.Kernel.Factories
                 throw new NoKernelInstanceAvailableException();
             }
 
-            TService service = (TService) Kernel.Instance.GetService(serviceType);
-            
-            return service;
+            return (TService) Kernel.Instance.GetService(serviceType);
         }
 
         public TRepository CreateRepositoryFor<TRepository>() where TRepository : IRepository
@@ -102,9 +98,7 @@ namespace AbstractSaaSTemplate.Kernel.Factories
                 throw new NoKernelInstanceAvailableException();
             }
 
-            TRepository repository = (TRepository) Kernel.Instance.GetService(repositoryType);
-            
-            return repository;
+            return (TRepository) Kernel.Instance.GetService(repositoryType);
         }
 
         public TTask CreateTaskFor<TTask>() where TTask : TaskBase
@@ -117,9 +111,7 @@ namespace AbstractSaaSTemplate.Kernel.Factories
 
             Type taskType = typeof(TTask);
 
-            TTask task = (TTask) Kernel.Instance.GetService(taskType);
-
-            return task;
+            return (TTask) Kernel.Instance.GetService(taskType);
         }
 
         #endregion
