@@ -119,36 +119,36 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer
             // The direction only picks which instance is read and which is written; every copy
             // rule below applies the same way both ways.
             PropertyInfo[] fromProperties = null;
-            object readProperty = null;
-            object writeProperty = null;
+            object source = null;
+            object target = null;
             if (direction == ReplicationDirection.DomainToEF4)
             {
                 fromProperties = typeof(TDomainEntity).GetProperties();
-                readProperty = domainEntity; writeProperty = databaseEntity;
+                source = domainEntity; target = databaseEntity;
             }
             else
             {
                 fromProperties = typeof(TEF4Entity).GetProperties();
-                readProperty = databaseEntity; writeProperty = domainEntity;
+                source = databaseEntity; target = domainEntity;
             }
             // Target properties come from the runtime type of the written instance, while source
             // properties come from the generic type argument, so a derived target can expose more
             // properties than the source is asked for.
-            var toProperties = writeProperty.GetType().GetProperties(
+            var toProperties = target.GetType().GetProperties(
                 BindingFlags.Public | BindingFlags.SetProperty | BindingFlags.Instance);
             foreach (var property in fromProperties)
             {
                 // Properties marked ReadOnlyAttribute on the source type are never copied, in
                 // either direction.
                 if ((property.GetCustomAttributes(typeof(ReadOnlyAttribute), true).Length > 0)) continue;
-                var copyFromValue = property.GetValue(readProperty, null);
+                var copyFromValue = property.GetValue(source, null);
                 // Target properties are matched by name only; a source property with no same-named
                 // public instance property on the target is skipped.
                 var transferedProperty = toProperties.Where(d => d.Name == property.Name).FirstOrDefault();
                 dynamic copyFromValueMatchingTransfered = null;
-                if (transferedProperty != null && transferedProperty != null)
+                if (transferedProperty != null)
                 {
-                    copyFromValueMatchingTransfered = transferedProperty.GetValue(writeProperty, null);
+                    copyFromValueMatchingTransfered = transferedProperty.GetValue(target, null);
                 }
                 // A target value that already equals the source is left alone, so unchanged
                 // properties are never rewritten; a null target always falls through to the copy
@@ -168,13 +168,13 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer
                     if (transferedProperty.PropertyType.IsGenericType &&
                         transferedProperty.PropertyType.GetGenericTypeDefinition().Equals(typeof(Nullable<>)))
                     {
-                        transferedProperty.SetValue(writeProperty, copyFromValue, null);
+                        transferedProperty.SetValue(target, copyFromValue, null);
                         continue;
                     }
                     // With the types already equal, ChangeType returns the value as it is; the
                     // invariant culture keeps any conversion independent of the server culture.
                     transferedProperty.SetValue(
-                        writeProperty,
+                        target,
                         Convert.ChangeType(copyFromValue, transferedProperty.PropertyType, CultureInfo.InvariantCulture),
                         null);
                 }
@@ -202,8 +202,7 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer
             {
                 // The loaded string is handed to EntityConnection, so it has to be an entity
                 // connection string rather than a plain SQL Server one.
-                var connection = new EntityConnection(connectionString);
-                context = new ConnectorForSQL2K8(connection);
+                context = new ConnectorForSQL2K8(new EntityConnection(connectionString));
             }
             else
             {

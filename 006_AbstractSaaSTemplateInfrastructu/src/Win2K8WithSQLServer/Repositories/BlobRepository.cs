@@ -65,15 +65,15 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
             var rootInfo = new DirectoryInfo(rootPath);
 
             //Create the folder based on the id
-            String folderBase64 = GetBaseFolderForId(entity.Id);
+            String baseFolder = GetBaseFolderForId(entity.Id);
             // Every file whose id gives the same five characters shares one folder.
-            String filePath = Path.Combine( rootInfo.FullName, folderBase64);
+            String folderPath = Path.Combine( rootInfo.FullName, baseFolder);
             DirectoryInfo fileDirectory = null;
-            if (!Directory.Exists(filePath))
+            if (!Directory.Exists(folderPath))
             {
-                Directory.CreateDirectory(filePath);
+                Directory.CreateDirectory(folderPath);
             }
-            fileDirectory = new DirectoryInfo(filePath);
+            fileDirectory = new DirectoryInfo(folderPath);
 
             //Build the file name
             var fileName = entity.Id.ToString() + Path.GetExtension(entity.OriginalName);
@@ -119,11 +119,11 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
                 var root = this.LoaderRootUrl();
                 // The address is flat under the root URL (id plus extension), unlike the folder
                 // layout on disk.
-                var relative = root.AbsoluteUri.TrimEnd(new char[]{'/'}) + "/" + entity.Id + System.IO.Path.GetExtension(entity.OriginalName);
-                if (!Uri.IsWellFormedUriString(relative, UriKind.Absolute))
+                var address = root.AbsoluteUri.TrimEnd(new char[]{'/'}) + "/" + entity.Id + System.IO.Path.GetExtension(entity.OriginalName);
+                if (!Uri.IsWellFormedUriString(address, UriKind.Absolute))
                     throw new AbstractSaaSTemplate.Domain.Exceptions.ApplicationException("We could not create a valid absolute Uri with the information " + 
-                                                    "saved for the entity. The path is '" + relative + "'");
-                entity.Uri = new Uri(relative, UriKind.Absolute);
+                                                    "saved for the entity. The path is '" + address + "'");
+                entity.Uri = new Uri(address, UriKind.Absolute);
                 return entity;
             }
         }

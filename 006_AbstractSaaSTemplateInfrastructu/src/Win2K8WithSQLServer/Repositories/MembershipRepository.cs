@@ -570,7 +570,7 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
                 UserRole result = new UserRole();
                 result.UserId = dbUserRole.UserId;
                 result.Role = role;
-                ((AbstractSaaSTemplate.Domain.PersistentEntityBase)result).CreatedAt = dbUserRole.CreatedAt;
+                result.CreatedAt = dbUserRole.CreatedAt;
 
 
                 return result;
@@ -617,7 +617,7 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
                 UserTenant result = new UserTenant();
                 result.UserId = dbUserTenant.UserId;
                 result.TenantId = dbUserTenant.TenantId;
-                ((AbstractSaaSTemplate.Domain.PersistentEntityBase)result).CreatedAt = dbUserTenant.CreatedAt;
+                result.CreatedAt = dbUserTenant.CreatedAt;
 
 
                 return result;
@@ -698,7 +698,7 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
                                          Role = role,
                                          Feature = feature
                                      };
-                ((AbstractSaaSTemplate.Domain.PersistentEntityBase)result).CreatedAt = value.CreatedAt;
+                result.CreatedAt = value.CreatedAt;
 
                 return result;
             }
@@ -794,8 +794,8 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
                 List<RoleFeature> result = new List<RoleFeature>(dbRoleFeatures.Length);
                 foreach (Core.RoleFeature dbRoleFeature in dbRoleFeatures)
                 {
-                    AccessLevels parsedLevel2 = 0;
-                    if (!Enum.TryParse(dbRoleFeature.Level, out parsedLevel2)) { continue; }
+                    AccessLevels storedLevel = 0;
+                    if (!Enum.TryParse(dbRoleFeature.Level, out storedLevel)) { continue; }
                     AccessRoles parsedRole = 0;
                     if (!Enum.TryParse(dbRoleFeature.Role, out parsedRole)) { continue; }
                     ControlledFeatures parsedFeature = 0;
@@ -803,7 +803,7 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
 
                     RoleFeature value = new RoleFeature
                                         {
-                                            Level = parsedLevel2,
+                                            Level = storedLevel,
                                             Role = parsedRole,
                                             Feature = parsedFeature
                                         };

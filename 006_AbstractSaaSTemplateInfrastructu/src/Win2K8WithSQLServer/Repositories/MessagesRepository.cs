@@ -159,7 +159,7 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
                 destination.ToAddressListType = toAddressListType;
                 destination.ToAddressList = entity.ToAddressList.ToXml();
 
-                destination.CustomDataType = customDataType.ToString();
+                destination.CustomDataType = customDataType;
                 destination.CustomData = entity.CustomData.ToXml();
 
                 db.SaveChanges();

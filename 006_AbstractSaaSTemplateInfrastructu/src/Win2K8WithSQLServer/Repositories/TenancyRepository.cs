@@ -29,8 +29,7 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
 						// Each tenant is rebuilt through GetTenantById, which opens a further
 						// context per tenant, so every result carries its addresses, phone and
 						// setup with defaults filled in.
-						var domainTenant = GetTenantById(tenant.Id);
-						result.Add(domainTenant);
+						result.Add(GetTenantById(tenant.Id));
 					}
 					return result;
 				}				
@@ -54,8 +53,8 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
 				entity.Id = tenant.Id;
 				// Each helper opens its own context and saves on its own, so the tenant row is
 				// already stored before any of these run.
-				CreateOrUpdateAddressForTenant(entity.Id, entity.BillingAddress, "B");
-				CreateOrUpdateAddressForTenant(entity.Id, entity.ContactAddress, "C");
+				CreateOrUpdateAddressForTenant(entity.Id, entity.BillingAddress, AddressTypes.Billing);
+				CreateOrUpdateAddressForTenant(entity.Id, entity.ContactAddress, AddressTypes.Contact);
 				CreateOrUpdatePhoneForTenant(entity.Id, entity.ContactPhone);
 				CreateOrUpdateInstanceSetupForTenant(entity.Id, entity.InstanceSetup);
 			}
@@ -74,10 +73,8 @@ namespace AbstractSaaSTemplate.Infrastructure.Win2K8WithSQLServer.Repositories
 				entity.Id = tenant.Id;
 				entity.Key = tenant.Key;				
 				CopyFromEF4ToDomain<Core.Tenant, Tenant>(tenant, entity);
-				// "B" and "C" are the same type codes that AddOrUpdateTenant writes for billing
-				// and contact addresses.
-				var billingAddress = context.Addresses.Where(d => d.TenantId.HasValue && d.TenantId == entity.Id && d.Type == "B").FirstOrDefault();
-				var contactAddress = context.Addresses.Where(d => d.TenantId.HasValue && d.TenantId == entity.Id && d.Type == "C").FirstOrDefault();
+				var billingAddress = context.Addresses.Where(d => d.TenantId.HasValue && d.TenantId == entity.Id && d.Type == AddressTypes.Billing).FirstOrDefault();
+				var contactAddress = context.Addresses.Where(d => d.TenantId.HasValue && d.TenantId == entity.Id && d.Type == AddressTypes.Contact).FirstOrDefault();
 				var contactPhone = context.Phones.Where(d => d.TenantId.HasValue && d.TenantId == entity.Id).FirstOrDefault();
 				var instanceSetup = context.InstanceSetups.Where(d => d.TenantId.HasValue && d.TenantId == entity.Id).FirstOrDefault();
 				if (billingAddress == null)
