@@ -51,8 +51,7 @@ namespace AbstractSaaSTemplate.UI.Web
                 // This reads from the session, so it throws when there is no current context or
                 // session, for example during Application_Start.
                 var launcher = HttpContext.Current.Session["launcher"] as string;
-                var launchedFromUnitTest = string.Equals(launcher, "unit-test");
-                return launchedFromUnitTest;
+                return string.Equals(launcher, "unit-test");
             }
         }
 

@@ -116,17 +116,13 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
 
                 if (installResult.State == Domain.Models.Enumerators.SetupInstallationResultState.Success)
                 {
-                    var generatedPassword = installResult.PasswordGenerated;
-
                     // The generated admin password is shown once on the success view.
-                    return PartialView("StepSuccess", generatedPassword);
+                    return PartialView("StepSuccess", installResult.PasswordGenerated);
                 }
 
                 else
                 {
-                    var friendlyMessage = installResult.State.ToFriendlyMessage();
-
-                    return PartialView("SetupFailed", friendlyMessage);
+                    return PartialView("SetupFailed", installResult.State.ToFriendlyMessage());
                 }
             }
 

@@ -82,9 +82,8 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
                 var roleNames = Enum.GetNames(typeof(Domain.Models.Enumerators.AccessRoles));
                 foreach (var roleName in roleNames)
                 {
-                    var rolePrefix = roleName;
                     var roleEntry = Domain.Models.Enumerators.AccessRoles.None;
-                    if (!Enum.TryParse(rolePrefix, out roleEntry))
+                    if (!Enum.TryParse(roleName, out roleEntry))
                     {
                         continue;
                     }
@@ -98,9 +97,8 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
                     var featureNames = Enum.GetNames(typeof(Domain.Models.Enumerators.ControlledFeatures));
                     foreach (var featureName in featureNames)
                     {
-                        var featurePostName = featureName;
                         var feature = Domain.Models.Enumerators.ControlledFeatures.None;
-                        if (!Enum.TryParse(featurePostName, out feature))
+                        if (!Enum.TryParse(featureName, out feature))
                         {
                             continue;
                         }
@@ -112,7 +110,7 @@ namespace AbstractSaaSTemplate.UI.Web.Controllers
 
                         // Field names are "Role-Feature", for example "Admin-Reports"; the view
                         // has to post checkboxes under exactly these names.
-                        var fieldName = rolePrefix + "-" + featurePostName;
+                        var fieldName = roleName + "-" + featureName;
                         // A present key grants access and an absent key revokes it, so every
                         // posted form rewrites the whole matrix for this access level.
                         if (input.AllKeys.Contains(fieldName))

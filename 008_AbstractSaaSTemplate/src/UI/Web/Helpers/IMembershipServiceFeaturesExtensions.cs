@@ -187,9 +187,7 @@ namespace AbstractSaaSTemplate.UI.Web.Helpers
                             continue;
                         }
 
-                        var actionName = method.Name;
-
-                        AddOrUpdateFeature(attribute.Features, attribute.Levels, controllerName, actionName, attribute.LandingAction);
+                        AddOrUpdateFeature(attribute.Features, attribute.Levels, controllerName, method.Name, attribute.LandingAction);
                     }
                 }
 
@@ -218,7 +216,7 @@ namespace AbstractSaaSTemplate.UI.Web.Helpers
 
                 // Skips the zero-valued name, which would match any input because x & features ==
                 // 0.
-                if (parsedEnum == 0)
+                if (parsedEnum == ControlledFeatures.None)
                 {
                     continue;
                 }

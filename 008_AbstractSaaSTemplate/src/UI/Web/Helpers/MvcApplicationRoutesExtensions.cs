@@ -86,12 +86,12 @@ namespace AbstractSaaSTemplate.UI.Web.Helpers
             {
                 if (!string.IsNullOrWhiteSpace(requestPath))
                 {
-                    string[] routePhases = requestPath.Split(
+                    string[] pathSegments = requestPath.Split(
                         new char[] { '/' },
                         StringSplitOptions.RemoveEmptyEntries);
 
                     // Only the path is split, so a query string never becomes the key.
-                    mainUrl = routePhases.FirstOrDefault();
+                    mainUrl = pathSegments.FirstOrDefault();
                 }
             }
 
@@ -247,7 +247,7 @@ namespace AbstractSaaSTemplate.UI.Web.Helpers
                 routeName,
                 routeExpression,
                 defaults,
-                new string[] { "AbstractSaaSTemplate.UI.Web.Controlleres" });
+                new string[] { "AbstractSaaSTemplate.UI.Web.Controllers" });
         }
     }
 }

@@ -23,8 +23,7 @@ namespace AbstractSaaSTemplate.UI.Web.Helpers
             if (engines == null)
             { throw new ArgumentNullException("engines"); }
 
-            var comuneViewEngine = new ApplicationViewEngine();
-            engines.Add(comuneViewEngine);
+            engines.Add(new ApplicationViewEngine());
         }
     }
 }

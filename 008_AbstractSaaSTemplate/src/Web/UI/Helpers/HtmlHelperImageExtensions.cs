@@ -86,9 +86,7 @@ namespace AbstractSaaSTemplate.Web.UI.Helpers
             if (string.IsNullOrWhiteSpace(id) == false) { imageTag.MergeAttribute("id", id); }
             if (string.IsNullOrWhiteSpace(className) == false) { imageTag.MergeAttribute("class", className); }
 
-            var imageTagAsBytes = imageTag.ToString(TagRenderMode.SelfClosing);
-
-            return MvcHtmlString.Create(imageTagAsBytes);
+            return MvcHtmlString.Create(imageTag.ToString(TagRenderMode.SelfClosing));
         }
     }
 }

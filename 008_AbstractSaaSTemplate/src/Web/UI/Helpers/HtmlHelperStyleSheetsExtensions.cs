@@ -60,9 +60,7 @@ namespace AbstractSaaSTemplate.Web.UI.Helpers
             builder.MergeAttribute("href", fileName);
 
             // Render output
-            var htmlHelperStyleSheetsExtensions = builder.ToString(TagRenderMode.SelfClosing);
-
-            return MvcHtmlString.Create(htmlHelperStyleSheetsExtensions);
+            return MvcHtmlString.Create(builder.ToString(TagRenderMode.SelfClosing));
         }
     }
 }

@@ -47,9 +47,7 @@ namespace AbstractSaaSTemplate.Web.UI.Helpers
                 hostName += ":" + requestUri.Port;
             }
 
-            string absoluteAction = string.Format(CultureInfo.InvariantCulture, "{0}://{1}{2}", requestUri.Scheme, hostName, actionUrl);
-
-            return absoluteAction;
+            return string.Format(CultureInfo.InvariantCulture, "{0}://{1}{2}", requestUri.Scheme, hostName, actionUrl);
         }
     }
 }

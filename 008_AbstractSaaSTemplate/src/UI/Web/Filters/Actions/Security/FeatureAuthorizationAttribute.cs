@@ -82,7 +82,7 @@ namespace AbstractSaaSTemplate.UI.Web.Filters.Actions.Security
                 {
                     continue;
                 }
-                if (HasRoleAccessToArea(role, Features))
+                if (HasRoleAccessToAnyFeature(role, Features))
                 {
                     return true;
                 }
@@ -90,7 +90,7 @@ namespace AbstractSaaSTemplate.UI.Web.Filters.Actions.Security
             return false;
         }
 
-        private Boolean HasRoleAccessToArea(AccessRoles role, ControlledFeatures features)
+        private Boolean HasRoleAccessToAnyFeature(AccessRoles role, ControlledFeatures features)
         {
             User activeUser = ServiceForMemberships.ActiveUser;
             foreach (String featureName in Enum.GetNames(typeof(ControlledFeatures)))
