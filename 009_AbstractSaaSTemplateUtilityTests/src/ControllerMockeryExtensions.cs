@@ -127,7 +127,7 @@ namespace AbstractSaaSTemplate.Utility.Tests.UI.Utilities
                 actionName = "Index";
             }
             var httpCookieCollection = new HttpCookieCollection();
-            var nameValueCollection = new System.Collections.Specialized.NameValueCollection();
+            var headers = new System.Collections.Specialized.NameValueCollection();
             var serverVariables = new System.Collections.Specialized.NameValueCollection();
             var queryStringCollection = new System.Collections.Specialized.NameValueCollection();
             var formCollection = new System.Collections.Specialized.NameValueCollection();
@@ -217,7 +217,7 @@ namespace AbstractSaaSTemplate.Utility.Tests.UI.Utilities
                 moqHttpRequestBase.SetupGet(x => x.ApplicationPath).Returns("/");
                 moqHttpRequestBase.SetupGet(x => x.FilePath).Returns(string.Empty);
                 moqHttpRequestBase.SetupGet(x => x.Url).Returns(new Uri(url, UriKind.RelativeOrAbsolute));
-                moqHttpRequestBase.SetupGet(x => x.Headers).Returns(nameValueCollection);
+                moqHttpRequestBase.SetupGet(x => x.Headers).Returns(headers);
                 moqHttpRequestBase.SetupGet(x => x.ServerVariables).Returns(serverVariables);
                 moqHttpRequestBase.SetupGet(x => x.QueryString).Returns(queryStringCollection);
                 moqHttpRequestBase.SetupGet(x => x.Form).Returns(formCollection);
@@ -239,7 +239,7 @@ namespace AbstractSaaSTemplate.Utility.Tests.UI.Utilities
             // HttpContext. In the fresh path, RouteData.Route and RouteHandler are null because
             // the route data was built by hand.
             httpContext.Request.RequestContext.RouteData.Route = cachedRequestContext.RouteData.Route;
-            httpContext.Request.RequestContext.RouteData.RouteHandler = cachedRequestContext.RouteData.RouteHandler = cachedRequestContext.RouteData.RouteHandler;
+            httpContext.Request.RequestContext.RouteData.RouteHandler = cachedRequestContext.RouteData.RouteHandler;
             // Values always come from this call's moqRouteData, even on the reuse path, so the
             // controller and action from this call are current.
             foreach (var item in moqRouteData.Values)
@@ -261,7 +261,7 @@ namespace AbstractSaaSTemplate.Utility.Tests.UI.Utilities
             requestWithVerb.SetupGet(x => x.HttpMethod).Returns(moqHttpRequestBase.Object.HttpMethod);
             var httpContextWrapper = new Mock<HttpContextWrapper>(httpContext) { CallBase = true };
             httpContextWrapper.SetupGet(x => x.Request).Returns(requestWithVerb.Object);
-            var httpContextBase = httpContextWrapper.Object as HttpContextBase;
+            HttpContextBase httpContextBase = httpContextWrapper.Object;
 
             // This runs the application's own view engine, global filter and settings registration
             // on every call. Registration that adds to the static ViewEngines.Engines and
