@@ -345,8 +345,6 @@ namespace BRIMEBEX.Framework.Configuration
         {
             Func<NetworkCredential> function = () =>
             {
-                NetworkCredential value = null;
-
                 // Both values are read on each call, so login and password come from the same
                 // reload only if no reload happens in between.
                 var login =
@@ -360,7 +358,7 @@ namespace BRIMEBEX.Framework.Configuration
                 if (string.IsNullOrWhiteSpace(login)
                     || string.IsNullOrWhiteSpace(password))
                 {
-                    return value;
+                    return null;
                 }
 
                 return new NetworkCredential(login, password);
