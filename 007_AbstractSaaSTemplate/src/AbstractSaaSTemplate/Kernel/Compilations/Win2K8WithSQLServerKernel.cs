@@ -52,7 +52,7 @@ namespace AbstractSaaSTemplate.Kernel.Compilations
                 NinjectModule[] infrastructure = new NinjectModule[]
                 {
                     new AspNetProvidersModule(),
-                    new Win28WithSQLServerModule
+                    new Win2K8WithSQLServerModule
                     (
                         Configurator.NewLoaderForExpression(ConfigurationKeys.ConnectionForSQL2K8),
                         Configurator.NewLoaderForExpression(ConfigurationKeys.BlobsRootDirectoryPath),

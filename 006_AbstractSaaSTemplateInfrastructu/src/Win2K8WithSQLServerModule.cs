@@ -9,15 +9,15 @@ namespace AbstractSaaSTemplate.Infrastructure
     /// <summary>
     /// Defines the bindings required to use the Win2008+SQL Server infrastructure
     /// </summary>
-    public class Win28WithSQLServerModule : NinjectModule
+    public class Win2K8WithSQLServerModule : NinjectModule
     {
         /// <summary>
-        /// Initializes a new instance of the <see cref="Win28WithSQLServerModule"/> class.
+        /// Initializes a new instance of the <see cref="Win2K8WithSQLServerModule"/> class.
         /// </summary>
         /// <param name="loaderForConnectionString">The loader for connection string.</param>
         /// <param name="loaderForBlobsRootDirectoryPath">The loader for blobs root directory path.</param>
         /// <param name="loaderForBlobsBaseLocation">The loader for blobs base location.</param>
-        public Win28WithSQLServerModule(Func<string> loaderForConnectionString, Func<string> loaderForBlobsRootDirectoryPath, Func<Uri> loaderForBlobsBaseLocation)
+        public Win2K8WithSQLServerModule(Func<string> loaderForConnectionString, Func<string> loaderForBlobsRootDirectoryPath, Func<Uri> loaderForBlobsBaseLocation)
         {
             // Each loader is kept as a delegate rather than its value, so the connection string
             // and blob locations are read when a repository asks for them, not when the module is
