@@ -5,12 +5,12 @@
 set -eu
 cd "$(dirname "$0")"
 top=$(pwd)
-root="$top/008_AbstractSaaSTemplate/src/UI/Web"
+root="$top/src/AbstractSaaSTemplate/UI/Web"
 dll="$root/bin/AbstractSaaSTemplate.dll"
 port="${PORT:-8080}"
 fastcgi="127.0.0.1:${FASTCGI_PORT:-9000}"
 
-if [ ! -f "$dll" ] || [ -n "$(find src 0* AbstractSaaSTemplate.csproj -newer "$dll" \( -name '*.cs' -o -name '*.resx' -o -name '*.csproj' -o -name '*.?sdl' -o -name '*.msl' \) -not -path '*/obj/*' -print -quit)" ]; then
+if [ ! -f "$dll" ] || [ -n "$(find src AbstractSaaSTemplate.csproj -newer "$dll" \( -name '*.cs' -o -name '*.resx' -o -name '*.csproj' -o -name '*.?sdl' -o -name '*.msl' \) -not -path '*/obj/*' -print -quit)" ]; then
     dotnet build AbstractSaaSTemplate.csproj
 fi
 
